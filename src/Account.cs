@@ -117,7 +117,7 @@ public class Account : IService, MessageManager.IMessageObserver
 
 			// This protocol is handled before JSON parsing and the error-code check. It always
 			// succeeds.
-			if (httpResponseData.requestData.protocol == HTTPProtocol.EHTTPProtocol.SeverMaintenanceCheck)
+			if (httpResponseData.requestData.protocol == HTTPProtocol.EHTTPProtocol.ServerMaintenanceCheck)
 			{
 				ParseServerMaintenanceCheck(httpResponseData.requestData.handle);
 				return;
@@ -932,15 +932,15 @@ public class Account : IService, MessageManager.IMessageObserver
             _userInfoDetail.buffInfo.Add(buff);
         }
 
-        // A new cooldown buff also extends the cooldowns already running on owned cats and diamond
-        // furniture by the calculated amount.
+        // A new cooldown buff also shortens the cooldowns already running on owned cats and diamond
+        // furniture: what is left is recalculated under the active buffs.
         if (buffData.type == EBuffType.DIA_COOLTIME)
         {
             for (int i = 0; i < _userInfoDetail.cats.Count; i++)
             {
                 if (_userInfoDetail.cats[i].ishave)
                 {
-                    _userInfoDetail.cats[i].dia_cooltime += DataCalculator.GetCatDiaCoolTime(_userInfoDetail.cats[i].id, _userInfoDetail.cats[i].dia_cooltime);
+                    _userInfoDetail.cats[i].dia_cooltime = DataCalculator.GetCatDiaCoolTime(_userInfoDetail.cats[i].id, _userInfoDetail.cats[i].dia_cooltime);
                 }
             }
 
@@ -948,7 +948,7 @@ public class Account : IService, MessageManager.IMessageObserver
             {
                 if(_userInfoDetail.furnitures[i].function == EFurnitureFunctionType.DIA)
                 {
-                    _userInfoDetail.furnitures[i].cooltime += DataCalculator.GetFurnitureDiaCoolTime(_userInfoDetail.furnitures[i].cooltime);
+                    _userInfoDetail.furnitures[i].cooltime = DataCalculator.GetFurnitureDiaCoolTime(_userInfoDetail.furnitures[i].cooltime);
                 }
             }
         }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ServiceData;
+using static ServiceData;
 
 /// <summary>
 /// Singleton component that matches achievement progress reports against the achievement table and

@@ -1,6 +1,19 @@
 using UnityEngine;
 
 /// <summary>
+/// A load that is polled until done: Update returns true while work remains, and Error is null
+/// unless the load failed.
+/// </summary>
+public abstract class AssetBundleLoader
+{
+    public abstract bool Update();
+
+    public abstract bool IsDone();
+
+    public abstract string Error();
+}
+
+/// <summary>
 /// Adds typed access to the loaded asset.
 /// </summary>
 public abstract class AssetBundleAssetLoaderBase : AssetBundleLoader

@@ -248,7 +248,7 @@ public class CatCafePopup : PopupBase
 
 			foreach(Transform child in _catList)
             {
-				child.gameObject.GetComponent<CatModel>().PlayAnimaition(ECatAction.HAPPY, isForever: false, isPlaySound: true);
+				child.gameObject.GetComponent<CatModel>().PlayAnimaition(ECatAction.HAPPY, loop: false, sound: true);
 			}
 		}
 		else
@@ -262,7 +262,7 @@ public class CatCafePopup : PopupBase
 
 			foreach (Transform child in _catList)
 			{
-				child.gameObject.GetComponent<CatModel>().PlayAnimaition(ECatAction.ANGRY, isForever: false, isPlaySound: true);
+				child.gameObject.GetComponent<CatModel>().PlayAnimaition(ECatAction.ANGRY, loop: false, sound: true);
 			}
 		}
 

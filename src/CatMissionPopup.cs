@@ -159,7 +159,7 @@ public class CatMissionPopup : PopupBase
 
 				for(int i = 0; i < RewardData.targetlist.Count; ++i)
 				{
-					ulong id = RewardData.targetlist[i];
+					int id = RewardData.targetlist[i];
 					Service.ACCOUNT.CatLoveByMission(id, RewardData.love, RewardData.ispercent);
 				}
 			}				 

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Collections;
-using ServiceData;
+using static ServiceData;
 
 /// <summary>
 /// Popup that shows one cat's profile, affection gauge and play or cure button, and sells costumes

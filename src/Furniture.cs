@@ -31,7 +31,7 @@ public class Furniture : MonoBehaviour
 	void Update()
 	{
 		ServiceData.FurnitureInfo info = Service.ACCOUNT.GetFurnitureInfo(_furnitureID);
-		if (info != null && info.function == EFurnitureFunction.DIA)
+		if (info != null && info.function == EFurnitureFunctionType.DIA)
 		{
 			if (info.cooltime > 0)
 			{
@@ -83,7 +83,7 @@ public class Furniture : MonoBehaviour
 		if (_requestHandle == InvalidDefine.InvalidHTTPRequestHandle())
 		{
 			FURNITURE_DATA furnitureDB = FurnitureDB.GET_FURNITURE_DBDATA(_furnitureID);
-			if (furnitureDB.function_type == EFurnitureFunction.DIA)
+			if (furnitureDB.function_type == EFurnitureFunctionType.DIA)
 			{
 				FURNITURE_FUNCTION_DATA function = FurnitureFunctionDB.GET_FURNITURE_DBDATA(furnitureDB.function_id);
 				if (function.type == ECostType.DIA)

@@ -59,7 +59,7 @@ public abstract class IService {
 		_waitingRequestHandleSet.Clear();
 	}
 	
-	public HttpResult PopResult(int httpRequestHandle, bool eraseLegacyResult) {
+	public HttpResult PopResult(int httpRequestHandle, bool eraseLegacyResult = false) {
 		HttpResult result = null;
 		if (_resultMap.ContainsKey(httpRequestHandle)) {
 			result = _resultMap[httpRequestHandle];

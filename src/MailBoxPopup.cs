@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using ServiceData;
+using static ServiceData;
 
 public class MailBoxPopup : PopupBase 
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using ServiceData;
 
 [System.Serializable]
 public class MissionButton
@@ -161,7 +160,7 @@ public class MissionPopup : PopupBase
                 {
                     switch(furnitureData.replace_type)
                     {
-                    case EReplaceType.REPLACE_GOLD:
+                    case EReplaceType.TYPE_GOLD:
                         Service.ACCOUNT.GetResource(ECostType.GOLD, furnitureData.replace_value);
                         break;
                     }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using ServiceData;
 
 public class MyCatPopup : PopupBase 
 {

@@ -353,12 +353,12 @@ public static class ServiceData
         }
 
         /// <summary>
-        /// Only RANDPROVISION furniture has a cooldown. It is drawn from the function data's range;
+        /// Only DIA furniture has a cooldown. It is drawn from the function data's range;
         /// the +1 is there because the int overload of Random.Range excludes its upper bound.
         /// </summary>
         public void InitCoolTime()
         {
-            if (function == EFurnitureFunctionType.RANDPROVISION)
+            if (function == EFurnitureFunctionType.DIA)
             {
                 FURNITURE_DATA furdata = FurnitureDB.GET_FURNITURE_DBDATA(furnitureid);
                 FURNITURE_FUNCTION_DATA funcdata = FurnitureFunctionDB.GET_FURNITURE_DBDATA(furdata.function_id);
@@ -371,7 +371,7 @@ public static class ServiceData
         /// </summary>
         public void Update()
         {
-            if (function == EFurnitureFunctionType.RANDPROVISION)
+            if (function == EFurnitureFunctionType.DIA)
             {
                 if (cooltime > 0) cooltime--;
             }

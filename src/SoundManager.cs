@@ -388,3 +388,13 @@ public class SoundManager : MonoBehaviour
 		return _effectMute ;
 	}
 }
+
+// One entry of the sound list: the clip and what the list says about it.
+public class Sound
+{
+	public string		_filename ;
+	public int			_id ;
+	public int			_index ;
+	public bool			_loop ;
+	public AudioClip	_audioCilp ;
+}

@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game from the start (the example's scene builders and player) against the server
+/// stand-in, which runs in-process on a free port for the whole test run.
+/// </summary>
+public abstract class GameTest
+{
+    static readonly GameServer Server = StartServer();
+
+    protected readonly StringWriter Output = new StringWriter();
+    protected Player Player;
+
+    static GameServer StartServer()
+    {
+        GameServer server = new GameServer(0);
+        server.Start();
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
+        return server;
+    }
+
+    /// <summary>
+    /// A fresh start of the game in this process: every object and singleton is gone, as after the
+    /// app is closed. A fresh device also forgets the saved session and progress.
+    /// </summary>
+    protected Player StartGame(bool freshDevice = true)
+    {
+        PlayerLoop.Reset();
+        foreach (Type type in typeof(Service).Assembly.GetTypes())
+        {
+            Type baseType = type.BaseType;
+            if (baseType != null && baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(Singleton<>))
+                baseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+        PlayerLoop.PrefsPath = Path.Combine(Path.GetTempPath(), "GameTests.PlayerPrefs." + Server.Port + ".json");
+        if (freshDevice)
+            File.Delete(PlayerLoop.PrefsPath);
+
+        // The game's Debug.Log lines go to the console; the test reads them with the player's.
+        Console.SetOut(Output);
+        Player = new Player(Output);
+        Player.Start();
+        return Player;
+    }
+
+    /// <summary>Starts a fresh device and plays as a new guest up to the game screen.</summary>
+    protected Player StartAsGuest()
+    {
+        StartGame();
+        Player.Run("press LoginManager.OnBtnLoginForGuest");
+        Player.Wait(1f);
+        Assert.Equal("GameScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        return Player;
+    }
+
+    protected static T Find<T>(int n = 1) where T : Component
+    {
+        return (T)Player.Find(typeof(T).Name + "#" + n);
+    }
+
+    /// <summary>The popup on top, as the back key sees it.</summary>
+    protected static PopupBase TopPopup()
+    {
+        var popups = PopupManager.Instance.PopupList;
+        return popups.Count == 0 ? null : popups[popups.Count - 1].GetComponent<PopupBase>();
+    }
+}

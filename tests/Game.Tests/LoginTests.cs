@@ -1,0 +1,134 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class LoginTests : GameTest
+{
+    [Fact]
+    public void GuestLoginOpensTheGameScreenWithTheServersCash()
+    {
+        StartGame();
+        Assert.Equal("Play as guest", Find<LoginManager>()._btnLoginForGuestText.text);
+
+        StartAsGuest();
+
+        GameManager manager = Find<GameManager>();
+        Assert.True(Service.ACCOUNT.userInfoDetail.user.login);
+        Assert.Equal("1,000", manager._goldValue.text);
+        Assert.Equal("0", manager._diaValue.text);
+        Assert.True(Service.ACCOUNT.IsHaveCat(1));
+        Assert.NotNull(Find<ProloguePopup>());
+    }
+
+    [Fact]
+    public void SecondStartWithTheSavedSessionLogsInByItself()
+    {
+        StartAsGuest();
+        int uid = Service.ACCOUNT.userInfoDetail.user.uid;
+        Service.ACCOUNT.GetCash(7);
+        Player.Wait(1f);
+
+        StartGame(freshDevice: false);
+
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(uid, Service.ACCOUNT.userInfoDetail.user.uid);
+        Assert.Equal("7", Find<GameManager>()._diaValue.text);
+    }
+
+    [Fact]
+    public void FacebookLoginJoinsThenLogsInAgainWithTheSameAccount()
+    {
+        StartGame();
+        Player.Run("press LoginManager.OnBtnLoginForFacebook");
+        Player.Wait(1f);
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        int uid = Service.ACCOUNT.userInfoDetail.user.uid;
+
+        StartGame();
+        Player.Run("press LoginManager.OnBtnLoginForFacebook");
+        Player.Wait(1f);
+
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(uid, Service.ACCOUNT.userInfoDetail.user.uid);
+    }
+
+    [Fact]
+    public void GooglePlayLoginGoesThroughThePermissionCheck()
+    {
+        StartGame();
+        Player.Run("press LoginManager.OnBtnLoginForGooglePlus");
+        Player.Wait(1f);
+
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(EPlatformType.Google, SavedPlatform());
+    }
+
+    [Fact]
+    public void FailedAutoLoginLeavesTheLoginButtonsUsable()
+    {
+        StartGame();
+        PlayerPrefs.SetString("session_key", "unknown");
+        PlayerPrefs.SetInt("platform", (int)EPlatformType.Guest);
+
+        StartGame(freshDevice: false);
+        Assert.Equal("LoginScene", SceneManager.GetActiveScene().name);
+        Assert.False(PopupManager.Instance.IsExistPopup());
+
+        StartAsGuest();
+    }
+
+    [Fact]
+    public void InviteFacebookFriends()
+    {
+        StartGame();
+        Player.Run("press LoginManager.OnBtnInviteForFacebook");
+
+        Assert.Contains("Success on invite", Output.ToString());
+    }
+
+    [Fact]
+    public void BackKeyClosesTheTopPopupThenAsksToQuit()
+    {
+        StartAsGuest();
+        PopupBase top = TopPopup();
+        Player.Run("back");
+        Assert.True(top == null, "the top popup is closed");
+
+        // The tutorial asks before it lets the back key close it.
+        for (int i = 0; i < 10 && !(TopPopup() is QuitPopup); i++)
+        {
+            if (TopPopup() is TutorialPopup)
+                Player.Run("press TutorialPopup.OnBtnForceCloseConfirm");
+            else
+                Player.Run("back");
+        }
+        Assert.IsType<QuitPopup>(TopPopup());
+
+        Player.Run("press QuitPopup.OnBtnConfirm");
+        Assert.True(PlayerLoop.QuitRequested);
+    }
+
+    [Fact]
+    public void LanguageChangeLogsInAgainWithTheNewTexts()
+    {
+        StartAsGuest();
+        int uid = Service.ACCOUNT.userInfoDetail.user.uid;
+
+        Player.Run("press GameManager.OnBtnSetting");
+        Player.Run("press SettingPopup.OnBtnLanguage");
+        Player.Run("set SettingPopup._toggleKorean on");
+        Player.Run("press SettingPopup.OnToggleKor");
+        Player.Run("press SettingPopup.OnBtnCloseLanguage");
+        Player.Wait(2f);
+
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(uid, Service.ACCOUNT.userInfoDetail.user.uid);
+        Assert.Equal(TextManager.Instance.GetUIString("btn_setting"), Find<GameManager>()._btnSettingText.text);
+        Assert.NotEqual("Settings", Find<GameManager>()._btnSettingText.text);
+    }
+
+    static EPlatformType SavedPlatform()
+    {
+        return (EPlatformType)PlayerPrefs.GetInt("platform");
+    }
+}
