@@ -18,7 +18,7 @@ public class Player
     public const int SettleFrames = 5;
 
     public const string Help =
-        "press <Component>[#n].<Method> [arg]   call a button handler (#n: the n-th of a list, from 1)\n" +
+        "press <Component>[#n].<Method> [arg]   call a button handler or an animation event (#n: the n-th of a list, from 1)\n" +
         "set <Component>[#n].<field> <value>    set a toggle (on/off) or an input field\n" +
         "back                                   the back key\n" +
         "wait <seconds>                         let game time pass\n" +
@@ -102,7 +102,8 @@ public class Player
             throw new ArgumentException("expected <Component>.<Method>");
         Component component = Find(target.Substring(0, dot));
         string name = target.Substring(dot + 1);
-        MethodInfo method = component.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.Instance);
+        // A private method is an animation event, which the animation calls when it reaches it.
+        MethodInfo method = component.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
         if (method == null)
             throw new ArgumentException(component.GetType().Name + " has no handler " + name);
 

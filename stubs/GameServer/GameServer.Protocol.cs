@@ -178,7 +178,9 @@ public sealed partial class GameServer
             reply["tutorialclear"] = "1";
             return reply;
         }
+        // The completion reward goes to the mailbox, as coupon rewards do.
         account.tutorialClear = true;
+        account.mails.Add(new Mail { id = _nextMailID++, type = Dia, count = 10, msg = "Tutorial reward" });
         return Reply("0");
     }
 

@@ -1,5 +1,6 @@
 // Stands in for the Google Mobile Ads (AdMob) Unity plugin: the banner and interstitial members the game's AdMob
 // wrapper calls. An ad is loaded as soon as it is asked for, and a shown interstitial is closed at once.
+// Host side: InterstitialAd.NoFill (default false) makes the network have no interstitial to serve.
 using System;
 using UnityEngine;
 
@@ -55,6 +56,8 @@ namespace GoogleMobileAds.Api
     {
         private bool _isLoaded;
 
+        public static bool NoFill;
+
         public event EventHandler<EventArgs> OnAdClosed;
 
         public InterstitialAd(string adUnitId)
@@ -68,7 +71,7 @@ namespace GoogleMobileAds.Api
 
         public bool IsLoaded()
         {
-            return _isLoaded;
+            return _isLoaded && !NoFill;
         }
 
         public void Show()

@@ -38,6 +38,15 @@ public abstract class GameTest
             if (baseType != null && baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(Singleton<>))
                 baseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
+        // The SDK stand-ins' listeners (Vungle, AdColony ...) belong to the app that closed.
+        foreach (Type type in typeof(Vungle).Assembly.GetTypes())
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static))
+            {
+                if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !type.ContainsGenericParameters)
+                    field.SetValue(null, null);
+            }
+        }
         PlayerLoop.PrefsPath = Path.Combine(Path.GetTempPath(), "GameTests.PlayerPrefs." + Server.Port + ".json");
         if (freshDevice)
             File.Delete(PlayerLoop.PrefsPath);
