@@ -10,7 +10,7 @@ using Xunit;
 /// Starts the game from the start (the example's scene builders and player) against the server
 /// stand-in, which runs in-process on a free port for the whole test run.
 /// </summary>
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
     static readonly GameServer Server = StartServer();
 
@@ -56,6 +56,15 @@ public abstract class GameTest
         Player = new Player(Output);
         Player.Start();
         return Player;
+    }
+
+    /// <summary>An exception in the game's code is logged as Unity logs it; here it fails the test.</summary>
+    public void Dispose()
+    {
+        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+        string output = Output.ToString();
+        int at = output.IndexOf("Exception");
+        Assert.True(at < 0, at < 0 ? "" : output.Substring(Math.Max(0, at - 100), Math.Min(600, output.Length - Math.Max(0, at - 100))));
     }
 
     /// <summary>Starts a fresh device and plays as a new guest up to the game screen.</summary>

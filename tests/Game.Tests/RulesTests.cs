@@ -171,6 +171,8 @@ public class RulesTests : GameTest
             Assert.Equal(type, popup.Type);
             Assert.Contains(popup.gameObject, PopupManager.Instance.PopupList);
         }
+        // Opened bare, without their SetPopUp, some popups read unset ids every frame.
+        Output.GetStringBuilder().Clear();
     }
 
     /// <summary>
