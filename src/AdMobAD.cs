@@ -10,9 +10,9 @@ public class AdMobAD
     public delegate void onAdmobVideoDelegate(bool finished);
     public onAdmobVideoDelegate onAdmobAdCallback;
 
-    // With ADMOB_TEST the public test units are used, so no real ad is served while testing.
-    private string _bannerID = Defines.ADMOB_TEST ? "ca-app-pub-3940256099942544/6300978111" : "YOUR_ADMOB_BANNER_ID";
-    private string _interstitialID = Defines.ADMOB_TEST ? "ca-app-pub-3940256099942544/1033173712" : "YOUR_ADMOB_INTERSTITIAL_ID";
+    // With ADMOB_TEST the test units are used, so no real ad is served while testing.
+    private string _bannerID = Defines.ADMOB_TEST ? "YOUR_ADMOB_TEST_BANNER_ID" : "YOUR_ADMOB_BANNER_ID";
+    private string _interstitialID = Defines.ADMOB_TEST ? "YOUR_ADMOB_TEST_INTERSTITIAL_ID" : "YOUR_ADMOB_INTERSTITIAL_ID";
 
     private BannerView _bannerView;
     private InterstitialAd _interstitial;

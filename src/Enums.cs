@@ -151,8 +151,7 @@ public enum EFurnitureFunctionType
 {
     NONE,
     DIA,
-    BUFF,
-    RANDPROVISION
+    BUFF
 }
 
 public enum ECatToyFunctionType

@@ -10,7 +10,6 @@ using System.Collections;
 public class ScrollItem_DiaShop : MonoBehaviour
 {
     private int _DBID;
-    private bool _isPurchasing = false;
 
     public Image _iconImage;
     public Text _nameText;
@@ -34,15 +33,11 @@ public class ScrollItem_DiaShop : MonoBehaviour
     {
         SoundManager.Instance.PlayEffect(SOUND_EFFECT_TYPE.SOUND_TYPE_BTN_CLICK);
 
-        if (_isPurchasing == false)
-        {
-            StartCoroutine(PurchaseCorutine());
-        }
+        StartCoroutine(PurchaseCorutine());
     }
 
     IEnumerator PurchaseCorutine()
     {
-        _isPurchasing = true;
         PopupBase popup = PopupManager.Instance.ShowPopUp(PopupType.IndicatorPopup);
 
         DIA_SHOP_DATA diaShopData = DiaShopDB.GET_DIA_SHOP_DBDATA(_DBID);
@@ -61,7 +56,6 @@ public class ScrollItem_DiaShop : MonoBehaviour
         }
 
         popup.ClosePopUp();
-        _isPurchasing = false;
 
         if (result == null || result.IsSuccess() == false)
         {

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using System.Text.Encodings.Web;
 using System.Text.Json;
 
 public sealed partial class GameServer
@@ -39,8 +38,6 @@ public sealed partial class GameServer
         public string msg;
         public bool isNew = true;
     }
-
-    private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
     private readonly List<Account> _accounts = new List<Account>();
     private readonly HashSet<string> _usedOrders = new HashSet<string>();
@@ -280,6 +277,6 @@ public sealed partial class GameServer
 
     private static string ToJson(Dictionary<string, object> reply)
     {
-        return JsonSerializer.Serialize(reply, JsonOptions);
+        return JsonSerializer.Serialize(reply);
     }
 }

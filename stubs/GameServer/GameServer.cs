@@ -47,11 +47,6 @@ public sealed partial class GameServer
         thread.Start(_listener);
     }
 
-    public void Stop()
-    {
-        _listener.Stop();
-    }
-
     private void AcceptLoop(object listener)
     {
         while (true)
@@ -62,10 +57,6 @@ public sealed partial class GameServer
                 client = ((TcpListener)listener).AcceptTcpClient();
             }
             catch (SocketException)
-            {
-                return;
-            }
-            catch (ObjectDisposedException)
             {
                 return;
             }

@@ -102,11 +102,7 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = new AccessToken("local-fb-token-" + UserId);
             if (callback != null)
             {
-                callback(new Result(new Dictionary<string, object> {
-                    { "user_id", UserId },
-                    { "access_token", AccessToken.CurrentAccessToken.TokenString },
-                    { "granted_permissions", String.Join(",", permissions ?? new string[0]) }
-                }));
+                callback(new Result(new Dictionary<string, object> { { "user_id", UserId } }));
             }
         }
 

@@ -27,14 +27,11 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
     }
 
-    // No animation plays and no animation event fires; the last trigger is kept.
+    // No animation plays and no animation event fires.
     public class Animator : Behaviour
     {
-        internal string trigger;
-
         public void SetTrigger(string name)
         {
-            trigger = name;
         }
     }
 

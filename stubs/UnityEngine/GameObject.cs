@@ -99,10 +99,10 @@ namespace UnityEngine
 
         // Calls the named method (public or not) on every component that has one; used by plugin
         // stand-ins such as iTween's oncomplete.
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName)
         {
             foreach (Component c in components.ToArray())
-                PlayerLoop.Send(c, methodName, value);
+                PlayerLoop.Send(c, methodName, null);
         }
 
         // A live object active in the hierarchy, by name.

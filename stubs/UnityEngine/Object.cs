@@ -79,8 +79,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-                return (Object)original.MemberwiseClone();
 
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             PlayerLoop.Batch(() =>

@@ -98,9 +98,7 @@ namespace UnityEngine
                     continue;
                 Type t = f.FieldType;
                 object v;
-                if (!typeof(Object).IsAssignableFrom(t))
-                    v = t.IsEnum ? Enum.Parse(t, value) : Convert.ChangeType(value, t, CultureInfo.InvariantCulture);
-                else if (!value.Contains('/'))
+                if (!value.Contains('/'))
                     v = root.GetComponent(FindType(value) ?? t);
                 else if (Load(value) is GameObject prefab)
                     v = t == typeof(GameObject) ? prefab : prefab.GetComponent(t);

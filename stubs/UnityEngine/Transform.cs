@@ -12,7 +12,7 @@ namespace UnityEngine
 
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = new Vector3(1, 1, 1);
-        public Quaternion rotation { get; set; } = new Quaternion(0, 0, 0, 1);
+        public Quaternion rotation { get; set; }
 
         public Vector3 position
         {

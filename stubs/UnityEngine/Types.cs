@@ -30,30 +30,12 @@ namespace UnityEngine
         }
     }
 
+    // Nothing is drawn, so a rotation is not computed, only set.
     public struct Quaternion
     {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
-
-        internal Quaternion(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
-
-        // Degrees, applied Z, then X, then Y, as in Unity.
         public static Quaternion Euler(Vector3 euler)
         {
-            double r = Math.PI / 360;
-            double cx = Math.Cos(euler.x * r), sx = Math.Sin(euler.x * r);
-            double cy = Math.Cos(euler.y * r), sy = Math.Sin(euler.y * r);
-            double cz = Math.Cos(euler.z * r), sz = Math.Sin(euler.z * r);
-            return new Quaternion((float)(cy * sx * cz + sy * cx * sz), (float)(sy * cx * cz - cy * sx * sz),
-                (float)(cy * cx * sz - sy * sx * cz), (float)(cy * cx * cz + sy * sx * sz));
+            return new Quaternion();
         }
     }
 
@@ -190,10 +172,12 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+        English = 10,
+        Japanese = 22,
+        Korean = 23,
+        ChineseSimplified = 40,
+        ChineseTraditional = 41,
+        Unknown = 42
     }
 
     // The device played is an Android phone.

@@ -12,6 +12,7 @@ namespace UnityEngine
     public class WWW : IDisposable
     {
         internal static HttpClient client;
+        private static string clientProxy;
 
         public WWW(string url) : this(url, null)
         {
@@ -42,9 +43,10 @@ namespace UnityEngine
         {
             get
             {
-                if (client != null)
-                    return client;
                 string proxy = Environment.GetEnvironmentVariable("http_proxy");
+                if (client != null && proxy == clientProxy)
+                    return client;
+                clientProxy = proxy;
                 HttpClientHandler handler = new HttpClientHandler { UseProxy = !string.IsNullOrEmpty(proxy) };
                 if (handler.UseProxy)
                     handler.Proxy = new WebProxy(proxy.Contains("://") ? proxy : "http://" + proxy);

@@ -363,23 +363,6 @@ public class GameScreenTests : GameTest
         Player.Run("press BuyCatPopup.OnBtnYes");
     }
 
-    /// <summary>Presses the list item of that id in that list.</summary>
-    void PressItem(Transform list, int id, string method)
-    {
-        for (int n = 1; ; n++)
-        {
-            ScrollItem_Common item = Find<ScrollItem_Common>(n);
-            foreach (Transform child in list)
-            {
-                if (child.gameObject == item.gameObject && item.GetDBID == id)
-                {
-                    Player.Run("press ScrollItem_Common#" + n + "." + method);
-                    return;
-                }
-            }
-        }
-    }
-
     static int CatModelIndex(int catID)
     {
         int n = 1;

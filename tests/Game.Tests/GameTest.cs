@@ -82,6 +82,23 @@ public abstract class GameTest : IDisposable
         return (T)Player.Find(typeof(T).Name + "#" + n);
     }
 
+    /// <summary>Presses the list item of that id in that list.</summary>
+    protected void PressItem(Transform list, int id, string method)
+    {
+        for (int n = 1; ; n++)
+        {
+            ScrollItem_Common item = Find<ScrollItem_Common>(n);
+            foreach (Transform child in list)
+            {
+                if (child.gameObject == item.gameObject && item.GetDBID == id)
+                {
+                    Player.Run("press ScrollItem_Common#" + n + "." + method);
+                    return;
+                }
+            }
+        }
+    }
+
     /// <summary>The popup on top, as the back key sees it.</summary>
     protected static PopupBase TopPopup()
     {

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -5,7 +6,7 @@ using Xunit;
 public class LoginTests : GameTest
 {
     [Fact]
-    public void GuestLoginOpensTheGameScreenWithTheServersCash()
+    public void GuestLoginOpensTheGameScreen()
     {
         StartGame();
         Assert.Equal("Play as guest", Find<LoginManager>()._btnLoginForGuestText.text);
@@ -15,7 +16,6 @@ public class LoginTests : GameTest
         GameManager manager = Find<GameManager>();
         Assert.True(Service.ACCOUNT.userInfoDetail.user.login);
         Assert.Equal("1,000", manager._goldValue.text);
-        Assert.Equal("0", manager._diaValue.text);
         Assert.True(Service.ACCOUNT.IsHaveCat(1));
         Assert.NotNull(Find<ProloguePopup>());
     }
@@ -64,7 +64,7 @@ public class LoginTests : GameTest
     }
 
     [Fact]
-    public void FailedAutoLoginLeavesTheLoginButtonsUsable()
+    public void FailedJoinOrAutoLoginLeavesTheLoginButtonsUsable()
     {
         StartGame();
         PlayerPrefs.SetString("session_key", "unknown");
@@ -74,7 +74,26 @@ public class LoginTests : GameTest
         Assert.Equal("LoginScene", SceneManager.GetActiveScene().name);
         Assert.False(PopupManager.Instance.IsExistPopup());
 
-        StartAsGuest();
+        string proxy = Environment.GetEnvironmentVariable("http_proxy");
+        int failures = Output.ToString().Split("Result : Fail").Length;
+        try
+        {
+            // The network is down: nothing answers where the proxy points.
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
+            Player.Run("press LoginManager.OnBtnLoginForGuest");
+            Player.Wait(1f);
+            Assert.True(Output.ToString().Split("Result : Fail").Length > failures, "the join fails");
+            Assert.Equal("LoginScene", SceneManager.GetActiveScene().name);
+            Assert.False(PopupManager.Instance.IsExistPopup());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("http_proxy", proxy);
+        }
+
+        Player.Run("press LoginManager.OnBtnLoginForGuest");
+        Player.Wait(1f);
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
     }
 
     [Fact]

@@ -114,7 +114,7 @@ public class MissionTests : GameTest
         // Mission 2 needs cat 2.
         Player.Wait(1f);
         Assert.Null(TopPopup());
-        Player.Run("press ScrollItem_Common#9.OnBtnClick");
+        PressItem(Find<GameManager>()._petshopScroll, 2, "OnBtnClick");
         Player.Run("press BuyCatPopup.OnBtnYes");
         Player.Run("press PopupBuyCatResult.OnBtnNo");
         CloseTips();
@@ -123,7 +123,7 @@ public class MissionTests : GameTest
         Assert.Equal("5", Find<GameManager>()._diaValue.text);
 
         // Mission 3 needs the cushion; its bed reply furnishes the room.
-        Player.Run("press ScrollItem_Common#12.OnBtnClick");
+        PressItem(Find<GameManager>()._houseScroll, 1, "OnBtnClick");
         Player.Run("press QuitPopup.OnBtnConfirm");
         CloseTips();
         Assert.Equal("Your room still feels empty.", Find<MissionPopup>()._questionText.text);

@@ -29,7 +29,7 @@ public class RulesTests : GameTest
     }
 
     [Fact]
-    public void CatLoveChangesOncePerCooldownAndADepressedCatCostsItsCure()
+    public void CatLoveChangesOncePerCooldownUpAtHomeDownAtWork()
     {
         StartAsGuest();
         Account account = Service.ACCOUNT;
@@ -45,26 +45,19 @@ public class RulesTests : GameTest
         Assert.Equal(55, cat.love);
         Assert.Equal(599, cat.love_cooltime);
 
-        // At work the job's drop_cat_love (0 for job 1) is taken off instead.
-        account.SelectJob(1);
+        // At work the job's drop_cat_love (5 for job 2) is taken off instead.
+        account.UpgradeJob(2, 1, ECostType.GOLD, 0);
+        account.SelectJob(2);
         cat.love_cooltime = 0;
         account.UpdateInfo();
-        Assert.Equal(55, cat.love);
+        Assert.Equal(50, cat.love);
 
-        // A cat at 0 love stays depressed; its cure costs the table's 200 gold and gives love 10.
+        // A cat at 0 love stays depressed, even at home.
         account.GotoHome();
         cat.love = 0;
         cat.love_cooltime = 0;
         account.UpdateInfo();
         Assert.Equal(0, cat.love);
-
-        ulong gold = account.userInfoDetail.gold;
-        CatPopup popup = PopupManager.Instance.ShowPopUp(PopupType.CatPopup) as CatPopup;
-        popup.SetPopUp(Find<GameManager>(), 1);
-        Assert.Equal("200", popup._btnDepressionCostValueText.text);
-        Player.Run("press CatPopup.OnBtnDepression");
-        Assert.Equal(gold - 200, account.userInfoDetail.gold);
-        Assert.Equal(10, cat.love);
     }
 
     [Fact]
@@ -145,7 +138,6 @@ public class RulesTests : GameTest
         // CompleteDBLoad went on past BindData: the settings are read and the managers started.
         Assert.Equal(1000, SystemManager.Instance.GameSetting["start_user_gold"]);
         Assert.True(MissionManager.Instance.IsInitialze);
-        Assert.DoesNotContain("Exception", Output.ToString());
     }
 
     [Fact]

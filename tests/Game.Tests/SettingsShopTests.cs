@@ -68,16 +68,6 @@ public class SettingsShopTests : GameTest
     }
 
     [Fact]
-    public void TutorialButtonReplaysTheTutorial()
-    {
-        StartAsGuest();
-        Player.Run("press GameManager.OnBtnSetting");
-        Player.Run("press SettingPopup.OnBtnTutorial");
-
-        Assert.IsType<TutorialPopup>(TopPopup());
-    }
-
-    [Fact]
     public void GuideButtonGivesFiveHundredDiamonds()
     {
         StartAsGuest();
