@@ -208,11 +208,10 @@ public class Player
         foreach (GameObject root in PlayerLoop.Roots)
         {
             List<string> lines = new List<string>();
-            foreach (Component component in Walk(root, "Text"))
+            if (root.activeSelf)
             {
-                string text = ((Text)component).text;
-                if (!string.IsNullOrEmpty(text))
-                    lines.Add("  " + component.gameObject.name + ": " + text.Replace("\n", " / "));
+                foreach (Transform child in root.transform)
+                    Texts(child.gameObject, "", lines);
             }
             if (lines.Count > 0)
             {
@@ -222,5 +221,17 @@ public class Player
             }
         }
         return screen.ToString();
+    }
+
+    /// <summary>Each text with where it stands, e.g. "_jobScroll/ScrollItem_Common(Clone)/_nameText".</summary>
+    static void Texts(GameObject obj, string path, List<string> lines)
+    {
+        if (obj.activeSelf == false)
+            return;
+        Text text = obj.GetComponent<Text>();
+        if (text != null && !string.IsNullOrEmpty(text.text))
+            lines.Add("  " + path + obj.name + ": " + text.text.Replace("\n", " / "));
+        foreach (Transform child in obj.transform)
+            Texts(child.gameObject, path + obj.name + "/", lines);
     }
 }
