@@ -11,8 +11,6 @@ namespace JsonFx.Json
 {
     public class JsonReader
     {
-        private static readonly JsonDocumentOptions Options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
-
         /// <summary>
         /// T is Dictionary<string, object>, Dictionary<string, string> or Dictionary<string, string>[]; empty input
         /// gives default(T), malformed input throws.
@@ -25,7 +23,7 @@ namespace JsonFx.Json
             }
 
             object result;
-            using (JsonDocument document = JsonDocument.Parse(value, Options))
+            using (JsonDocument document = JsonDocument.Parse(value))
             {
                 result = Read(document.RootElement);
             }
