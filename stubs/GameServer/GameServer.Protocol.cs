@@ -1,7 +1,8 @@
 // Stands in for the game server's php calls (the table in the game's MessageManager.MakeProtocolTable, the replies as
 // Account.OnHTTPNotified reads them). Every value is a string; "code" is "0" on success, "1" for an unknown account
 // or a malformed request, "2" for a refusal, 41/42/43 for a used coupon, an unknown coupon, an install already
-// rewarded. Accounts, sessions, cash (the game's diamonds), mails, used coupons and receipts live in memory only.
+// rewarded. Accounts, sessions, cash (the game's diamonds), mails, used coupons and receipts live in memory, and in
+// the StatePath file when it is set.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,6 +45,18 @@ public sealed partial class GameServer
     private int _nextUid = 1;
     private int _nextMailID = 1;
 
+    // What the StatePath file holds.
+    private class State
+    {
+        public List<Account> accounts;
+        public HashSet<string> usedOrders;
+        public int nextUid;
+        public int nextMailID;
+    }
+
+    private static readonly JsonSerializerOptions StateOptions = new JsonSerializerOptions { IncludeFields = true };
+    private string _savedState;
+
     private Dictionary<string, Dictionary<string, string>> _coupons;
     private Dictionary<string, string> _products;
     private string _appLinks;
@@ -53,6 +66,36 @@ public sealed partial class GameServer
         _coupons = JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(Path.Combine(_dataDir, "coupons.json")));
         _products = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(_dataDir, "products.json")));
         _appLinks = File.ReadAllText(Path.Combine(_dataDir, "applink.json"));
+    }
+
+    private void LoadState()
+    {
+        if (StatePath == null || File.Exists(StatePath) == false)
+        {
+            return;
+        }
+
+        State state = JsonSerializer.Deserialize<State>(_savedState = File.ReadAllText(StatePath), StateOptions);
+        _accounts.AddRange(state.accounts);
+        _usedOrders.UnionWith(state.usedOrders);
+        _nextUid = state.nextUid;
+        _nextMailID = state.nextMailID;
+    }
+
+    /// <summary>Writes the state to the StatePath file when a call has changed it.</summary>
+    private void SaveState()
+    {
+        if (StatePath == null)
+        {
+            return;
+        }
+
+        string state = JsonSerializer.Serialize(new State { accounts = _accounts, usedOrders = _usedOrders, nextUid = _nextUid, nextMailID = _nextMailID }, StateOptions);
+        if (state != _savedState)
+        {
+            File.WriteAllText(StatePath, state);
+            _savedState = state;
+        }
     }
 
     private Dictionary<string, object> Handle(string name, Dictionary<string, string> param)

@@ -2,7 +2,7 @@
 // host (http://patch.example/banner/files/applink.json). The game reaches it through its proxy setting
 // (http_proxy=http://127.0.0.1:PORT), so every request line carries an absolute address whatever the host name: the
 // server routes on the path alone. This file holds the HTTP side (a small HTTP/1.1 handler, one request per
-// connection); GameServer.Protocol.cs holds the php calls and the state kept in memory while it runs.
+// connection); GameServer.Protocol.cs holds the php calls and the state they keep.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,11 +33,18 @@ public sealed partial class GameServer
 
     public int Port { get; private set; }
 
+    /// <summary>
+    /// The file that keeps the accounts and the rest across starts when set: read by Start, written after each call
+    /// that changes it. Unset, the state lives in memory only.
+    /// </summary>
+    public string StatePath { get; set; }
+
     /// <summary>Each request as "METHOD path -> status body" when set.</summary>
     public TextWriter Log { get; set; }
 
     public void Start()
     {
+        LoadState();
         _listener = new TcpListener(IPAddress.Loopback, _port);
         _listener.Start();
         Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
@@ -125,7 +132,9 @@ public sealed partial class GameServer
                 Dictionary<string, string> param = DecodeParam(body);
                 lock (_accounts)
                 {
-                    return ToJson(Handle(name, param));
+                    string reply = ToJson(Handle(name, param));
+                    SaveState();
+                    return reply;
                 }
             }
             catch (Exception e) when (e is FormatException || e is KeyNotFoundException || e is OverflowException || e is System.Text.Json.JsonException)

@@ -1,5 +1,5 @@
 // Stands in for the Facebook SDK for Unity 7.x (Facebook.Unity): a plain sign-in service with one local stand-in user.
-// Every callback runs at once, before the call returns.
+// The sign-in answers on the next frame, as the SDK does; every other callback runs at once, before the call returns.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -99,11 +99,14 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            AccessToken.CurrentAccessToken = new AccessToken("local-fb-token-" + UserId);
-            if (callback != null)
+            PlayerLoop.Later(() =>
             {
-                callback(new Result(new Dictionary<string, object> { { "user_id", UserId } }));
-            }
+                AccessToken.CurrentAccessToken = new AccessToken("local-fb-token-" + UserId);
+                if (callback != null)
+                {
+                    callback(new Result(new Dictionary<string, object> { { "user_id", UserId } }));
+                }
+            });
         }
 
         public static void LogOut()

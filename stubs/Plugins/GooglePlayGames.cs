@@ -1,6 +1,6 @@
 // Stands in for the Google Play Games plugin for Unity 0.9.x (GooglePlayGames, GooglePlayGames.BasicApi): a plain
-// sign-in service with one local stand-in player, answering through UnityEngine.Social once activated. Callbacks run
-// at once, before the call returns.
+// sign-in service with one local stand-in player, answering through UnityEngine.Social once activated. The sign-in
+// answers on the next frame, as the plugin does; other callbacks run at once, before the call returns.
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -92,9 +92,12 @@ namespace GooglePlayGames
 
         internal void Authenticate(Action<bool> callback)
         {
-            _authenticated = true;
-            _image = new Texture2D();
-            callback(true);
+            PlayerLoop.Later(() =>
+            {
+                _authenticated = true;
+                _image = new Texture2D();
+                callback(true);
+            });
         }
 
         /// <summary>

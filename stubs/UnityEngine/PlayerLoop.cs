@@ -26,7 +26,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Repeat> invokes = new List<Repeat>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
-        private static readonly List<string[]> messages = new List<string[]>();
+        private static readonly List<Action> messages = new List<Action>();
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static HashSet<KeyCode> keysPressed = new HashSet<KeyCode>();
@@ -69,10 +69,10 @@ namespace UnityEngine
             keysUp = keysPressed;
             keysPressed = new HashSet<KeyCode>();
 
-            string[][] delivered = messages.ToArray();
+            Action[] delivered = messages.ToArray();
             messages.Clear();
-            foreach (string[] m in delivered)
-                Deliver(m[0], m[1], m[2]);
+            foreach (Action m in delivered)
+                m();
 
             foreach (MonoBehaviour m in behaviours.ToArray())
             {
@@ -291,7 +291,13 @@ namespace UnityEngine
         // UnitySendMessage from the device side, delivered at the start of the next frame.
         internal static void SendNative(string objectName, string method, string arg)
         {
-            messages.Add(new[] { objectName, method, arg });
+            messages.Add(() => Deliver(objectName, method, arg));
+        }
+
+        // An SDK's answer (a plug-in callback), run at the start of the next frame as the device's messages are.
+        internal static void Later(Action answer)
+        {
+            messages.Add(answer);
         }
 
         private static void Deliver(string objectName, string method, string arg)

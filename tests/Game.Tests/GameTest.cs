@@ -38,13 +38,13 @@ public abstract class GameTest : IDisposable
             if (baseType != null && baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(Singleton<>))
                 baseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
-        // The SDK stand-ins' listeners (Vungle, AdColony ...) belong to the app that closed.
+        // The SDK stand-ins' listeners (Vungle, AdColony ...) and sign-ins belong to the app that closed.
         foreach (Type type in typeof(Vungle).Assembly.GetTypes())
         {
             foreach (FieldInfo field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static))
             {
-                if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !type.ContainsGenericParameters)
-                    field.SetValue(null, null);
+                if (!field.IsInitOnly && !field.IsLiteral && !type.ContainsGenericParameters)
+                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
             }
         }
         PlayerLoop.PrefsPath = Path.Combine(Path.GetTempPath(), "GameTests.PlayerPrefs." + Server.Port + ".json");
@@ -58,9 +58,27 @@ public abstract class GameTest : IDisposable
         return Player;
     }
 
+    /// <summary>
+    /// A new start of the server stand-in from the file that the shared one keeps from the test's start on; the game
+    /// reaches the new one until the test ends.
+    /// </summary>
+    protected static void RestartServer()
+    {
+        GameServer server = new GameServer(0) { StatePath = Server.StatePath };
+        server.Start();
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
+    }
+
+    protected static void KeepServerState()
+    {
+        Server.StatePath = Path.Combine(Path.GetTempPath(), "GameTests.GameServer." + Server.Port + ".json");
+    }
+
     /// <summary>An exception in the game's code is logged as Unity logs it; here it fails the test.</summary>
     public void Dispose()
     {
+        Server.StatePath = null;
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + Server.Port);
         Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
         string output = Output.ToString();
         int at = output.IndexOf("Exception");

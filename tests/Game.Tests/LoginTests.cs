@@ -23,11 +23,13 @@ public class LoginTests : GameTest
     [Fact]
     public void SecondStartWithTheSavedSessionLogsInByItself()
     {
+        KeepServerState();
         StartAsGuest();
         int uid = Service.ACCOUNT.userInfoDetail.user.uid;
         Service.ACCOUNT.GetCash(7);
         Player.Wait(1f);
 
+        RestartServer();
         StartGame(freshDevice: false);
 
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
@@ -46,6 +48,23 @@ public class LoginTests : GameTest
 
         StartGame();
         Player.Run("press LoginManager.OnBtnLoginForFacebook");
+        Player.Wait(1f);
+
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(uid, Service.ACCOUNT.userInfoDetail.user.uid);
+    }
+
+    [Theory]
+    [InlineData("OnBtnLoginForFacebook")]
+    [InlineData("OnBtnLoginForGooglePlus")]
+    public void SecondStartWithASavedPlatformSessionLogsInByItself(string button)
+    {
+        StartGame();
+        Player.Run("press LoginManager." + button);
+        Player.Wait(1f);
+        int uid = Service.ACCOUNT.userInfoDetail.user.uid;
+
+        StartGame(freshDevice: false);
         Player.Wait(1f);
 
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
