@@ -134,7 +134,7 @@ public sealed partial class GameServer
             case "tutorial_clear.php":
                 return param.ContainsKey("game") ? AppLinkReward(account, param["game"]) : TutorialClear(account);
             case "banner_install.php":
-                return Reply(account.installedBanners.Add(param["banner_name"]) ? "0" : "43");
+                return PartnerReward(account.installedBanners.Add(param["banner_name"]), account, "Partner game install reward");
             case "coupon.php":
                 return Coupon(account, param["number"]);
             case "mail_info.php":
@@ -226,7 +226,18 @@ public sealed partial class GameServer
 
     private Dictionary<string, object> AppLinkReward(Account account, string game)
     {
-        return Reply(account.linkedGames.Add(game) ? "0" : "43");
+        return PartnerReward(account.linkedGames.Add(game), account, "Partner game reward");
+    }
+
+    /// <summary>The first time, a partner game's reward goes to the mailbox; after that, 43.</summary>
+    private Dictionary<string, object> PartnerReward(bool first, Account account, string msg)
+    {
+        if (first == false)
+        {
+            return Reply("43");
+        }
+        account.mails.Add(new Mail { id = _nextMailID++, type = Dia, count = 10, msg = msg });
+        return Reply("0");
     }
 
     private Dictionary<string, object> Coupon(Account account, string number)

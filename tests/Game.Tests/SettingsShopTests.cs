@@ -285,6 +285,7 @@ public class SettingsShopTests : GameTest
         Player.Run("press AlertPopup.ClosePopUp");
         Player.Run("press ScrollItem_AppLink.OnBtnInstall");
         Assert.Equal(TextManager.Instance.GetErrorString("aleadyinstall"), AlertText());
+        ClaimTheOnlyMail("Partner game install reward");
     }
 
     [Fact]
@@ -307,6 +308,19 @@ public class SettingsShopTests : GameTest
         Player.Run("press AlertPopup.ClosePopUp");
         Player.Run("press AppLinkPopup.OnBtnRequestReward");
         Assert.Equal(TextManager.Instance.GetErrorString("aleadyinstall"), AlertText());
+        ClaimTheOnlyMail("Partner game reward");
+    }
+
+    /// <summary>Opens the mailbox, finds that one mail there and claims it.</summary>
+    void ClaimTheOnlyMail(string message)
+    {
+        Player.Run("press GameManager.OnBtnMail");
+        Assert.Equal(1, Find<MailBoxPopup>()._mailScroll.childCount);
+        Assert.Equal(message, Find<ScrollItem_Mail>()._messageText.text);
+
+        Player.Run("press ScrollItem_Mail.OnBtnAccept");
+        Assert.Equal(10UL, Service.ACCOUNT.userInfoDetail.dia);
+        Assert.Equal(0, Find<MailBoxPopup>()._mailScroll.childCount);
     }
 
     /// <summary>Opens the settings' coupon panel and sends the code.</summary>
