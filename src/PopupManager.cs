@@ -40,6 +40,7 @@ public class PopupManager : MonoBehaviour {
 	{
 		// Moving to last sibling draws this object over its siblings under the same parent.
 		transform.SetAsLastSibling ();
+		_popupList.Clear ();
 		Debug.Log (_tag + "initialize");
 		_isInitialized = true;
 	}

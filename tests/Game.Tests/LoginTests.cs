@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -163,6 +164,22 @@ public class LoginTests : GameTest
         Assert.Equal(uid, Service.ACCOUNT.userInfoDetail.user.uid);
         Assert.Equal(TextManager.Instance.GetUIString("btn_setting"), Find<GameManager>()._btnSettingText.text);
         Assert.NotEqual("Settings", Find<GameManager>()._btnSettingText.text);
+
+        // No text shows its raw key.
+        string keys = File.ReadAllText(Path.Combine(PlayerLoop.ResourcesPath, "Systext", "eng", "ui.json"));
+        string gameScreen = Player.Screen();
+        Player.Run("press GameManager.OnBtnSetting");
+        foreach (string line in (gameScreen + Player.Screen()).Split(Environment.NewLine))
+        {
+            if (line.Contains(": "))
+                Assert.DoesNotContain("\"" + line.Substring(line.IndexOf(": ") + 2) + "\":", keys);
+        }
+        Player.Run("press SettingPopup.OnBtnClose");
+
+        // The tips that were open under Settings went with the old scene: the back key reaches the quit popup.
+        for (int i = 0; i < 10 && !(TopPopup() is QuitPopup); i++)
+            Player.Run("back");
+        Assert.IsType<QuitPopup>(TopPopup());
     }
 
     static EPlatformType SavedPlatform()
