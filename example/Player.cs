@@ -1,6 +1,6 @@
 // The start: the player's hands and eyes. It reads typed commands, presses buttons by calling the
 // public handler of the named component as a button wired in a scene or prefab would, and shows the
-// screen as the text of every active Text component (the stand-in for a renderer).
+// screen as the text of every active Text component and every active Button (the stand-in for a renderer).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -125,6 +125,10 @@ public class Player
             {
                 args[0] = int.Parse(arg);
             }
+            else if (type == typeof(string))
+            {
+                args[0] = arg ?? string.Empty;
+            }
             else
             {
                 // An event argument gets a fresh event.
@@ -201,7 +205,7 @@ public class Player
         }
     }
 
-    /// <summary>The text of every active Text component, under the root object it belongs to.</summary>
+    /// <summary>The text of every active Text component and every active Button, under the root object it belongs to.</summary>
     public static string Screen()
     {
         StringWriter screen = new StringWriter();
@@ -223,7 +227,10 @@ public class Player
         return screen.ToString();
     }
 
-    /// <summary>Each text with where it stands, e.g. "_jobScroll/ScrollItem_Common(Clone)/_nameText".</summary>
+    /// <summary>
+    /// Each text and button with where it stands, e.g. "_jobScroll/ScrollItem_Common(Clone)/_nameText"; a button
+    /// not interactable is marked "(disabled)".
+    /// </summary>
     static void Texts(GameObject obj, string path, List<string> lines)
     {
         if (obj.activeSelf == false)
@@ -231,6 +238,9 @@ public class Player
         Text text = obj.GetComponent<Text>();
         if (text != null && !string.IsNullOrEmpty(text.text))
             lines.Add("  " + path + obj.name + ": " + text.text.Replace("\n", " / "));
+        Button button = obj.GetComponent<Button>();
+        if (button != null)
+            lines.Add("  " + path + obj.name + ": [button]" + (button.interactable ? "" : " (disabled)"));
         foreach (Transform child in obj.transform)
             Texts(child.gameObject, path + obj.name + "/", lines);
     }

@@ -15,6 +15,12 @@ public static class Scenes
         LoginManager login = new GameObject("LoginManager").AddComponent<LoginManager>();
         login._facebookPermissions.Add("public_profile");
         login._facebookPermissions.Add("user_friends");
+        PlayerLoop.Arrange(login.gameObject, new[]
+        {
+            "_dbloadCatPosition in _dblaodUI", "_dbloadCat in _dblaodUI", "_dbloadGauge in _dblaodUI", "_dbloadText in _dblaodUI",
+            "_btnLoginForFacebookText in _loginUI", "_btnLoginForGoogleText in _loginUI", "_btnLoginForGuestText in _loginUI",
+            "_myPic in _loggedinUI", "_myName in _loggedinUI", "_myID in _loggedinUI"
+        });
     }
 
     static void BuildGameScene()
@@ -59,6 +65,22 @@ public static class Scenes
             hide._manager = manager;
             room._hidefurnitures[i] = slot;
         }
+
+        // The work menu shows the current job (or the cat cafe at home) until a job list replaces it.
+        PlayerLoop.Arrange(root, new[]
+        {
+            "_profitText in _workMenuObj", "_profitTitleText in _workMenuObj", "_acceptProfitText in _workMenuObj",
+            "_acceptProfitTitleText in _workMenuObj", "_btnAcceptProfitText in _workMenuObj",
+            "_workObj in _workMenuObj", "_jobObj in _workMenuObj", "_ptjobObj in _workMenuObj",
+            "_currentJobText in _workObj", "_jobListText in _workObj", "_jobImage in _workObj", "_jobText in _workObj", "_ptjobText in _workObj",
+            "_bossName in _workObj", "_bossIcon in _workObj", "_bossSpeechObj in _workObj", "_userSpeechObj in _workObj", "_catCafeObj in _workObj",
+            "_bossSpeechText in _bossSpeechObj", "_userSpeechText in _userSpeechObj",
+            "_btnPlayCat in _catCafeObj", "_btnPlayCatCoolTime in _catCafeObj", "_btnPlayCatText in _catCafeObj", "_btnPlayCatCoolTimeText in _catCafeObj",
+            "_jobTitleText in _jobObj", "_jobScroll in _jobObj", "_ptjobTitleText in _ptjobObj", "_ptjobScroll in _ptjobObj",
+            "_petshopTitleText in _petshopMenuObj", "_petshopScroll in _petshopMenuObj",
+            "_houseTitleText in _houseMenuObj", "_houseScroll in _houseMenuObj",
+            "_mailCountText in _newMailObj"
+        });
     }
 
     static GameObject Child(GameObject parent, string name)

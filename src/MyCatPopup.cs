@@ -26,6 +26,8 @@ public class MyCatPopup : PopupBase
         Type = PopupType.MyCatPopup;
 
         transform.SetAsLastSibling();
+
+        SetText();
 	}
 
     public override void ClosePopUp()

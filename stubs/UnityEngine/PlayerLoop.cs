@@ -386,6 +386,43 @@ namespace UnityEngine
             }
         }
 
+        // Places the placeholders of root's components as a scene or prefab holds them, one line each: "_field in
+        // _other" puts the field's placeholder under the other's, "_field off" turns it off. A field of a list or a
+        // plain class places each of its placeholders ("_items[0]", "_ui._text").
+        public static void Arrange(GameObject root, IEnumerable<string> lines)
+        {
+            foreach (Component c in root.components.ToArray())
+                Fill(c);
+            foreach (string line in lines)
+            {
+                string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                GameObject parent = words[1] == "in" ? Placeholders(root).FirstOrDefault(go => go.name == words[2]) : null;
+                List<GameObject> placed = Placeholders(root).Where(go => go.name == words[0] || go.name.StartsWith(words[0] + "[") || go.name.StartsWith(words[0] + ".")).ToList();
+                if (placed.Count == 0 || (words[1] == "in" && parent == null))
+                    Debug.LogError(root.name + ": no placeholder for " + line);
+                foreach (GameObject go in placed)
+                {
+                    if (parent != null)
+                        go.transform.Attach(parent.transform);
+                    else
+                        go.SetActive(false);
+                }
+            }
+        }
+
+        // The placeholders under root, leaving out objects that carry a component of the game's own.
+        private static IEnumerable<GameObject> Placeholders(GameObject root)
+        {
+            foreach (Transform child in root.transform.children.ToArray())
+            {
+                if (child.gameObject.components.Any(c => !IsEngine(c.GetType())))
+                    continue;
+                yield return child.gameObject;
+                foreach (GameObject go in Placeholders(child.gameObject))
+                    yield return go;
+            }
+        }
+
         private static object Placeholder(Type type, object value, string name, Transform parent)
         {
             if (type.IsArray)

@@ -55,7 +55,8 @@ namespace UnityEngine
 
         // One line each: a component type name, "_field = Resources/path" (a prefab) or
         // "_field = TypeName" (the root's own component); other public engine-typed fields get
-        // placeholders. Templates never wake or update and are not found by Find.
+        // placeholders, placed by the lines "_field in _other" and "_field off" (PlayerLoop.Arrange).
+        // Templates never wake or update and are not found by Find.
         private static GameObject LoadPrefab(string path, string file)
         {
             if (templates.TryGetValue(path, out GameObject root))
@@ -65,6 +66,7 @@ namespace UnityEngine
             {
                 root = templates[path] = new GameObject(Path.GetFileName(path));
                 List<string> fields = new List<string>();
+                List<string> places = new List<string>();
                 foreach (string raw in File.ReadAllLines(file))
                 {
                     string line = raw.Trim();
@@ -72,6 +74,8 @@ namespace UnityEngine
                         continue;
                     if (line.Contains('='))
                         fields.Add(line);
+                    else if (line.Contains(' '))
+                        places.Add(line);
                     else if (FindType(line) is Type type)
                         root.AddComponent(type);
                     else
@@ -79,8 +83,7 @@ namespace UnityEngine
                 }
                 foreach (string line in fields)
                     SetField(root, path, line.Split('=')[0].Trim(), line.Split('=')[1].Trim());
-                foreach (Component c in root.components.ToArray())
-                    PlayerLoop.Fill(c);
+                PlayerLoop.Arrange(root, places);
             }
             finally
             {

@@ -204,19 +204,20 @@ public class CatPopupTests : GameTest
     public void ToysAreBoughtForGoldOrForDiamondsThroughTheServer()
     {
         OpenCat(1);
-        ScrollItem_Costume ball = Find<ScrollItem_Costume>(ToyRow(3));
+        OpenToys();
+        ScrollItem_Costume ball = Find<ScrollItem_Costume>(3);
 
-        Player.Run("press ScrollItem_Costume#" + ToyRow(3) + ".OnBtnClick");
+        Player.Run("press ScrollItem_Costume#3.OnBtnClick");
         AssertAlert("Not enough diamonds.");
         Service.ACCOUNT.GetCash(2);
         Player.Wait(0.5f);
-        Player.Run("press ScrollItem_Costume#" + ToyRow(3) + ".OnBtnClick");
+        Player.Run("press ScrollItem_Costume#3.OnBtnClick");
         Player.Run("press CatPopup.OnBtnBuyConfirm");
         Assert.True(Service.ACCOUNT.IsHaveCatToy(1, 2));
         Assert.True(ball._haveObj.activeSelf);
         Assert.Equal(0UL, Detail().dia);
 
-        Player.Run("press ScrollItem_Costume#" + ToyRow(4) + ".OnBtnClick");
+        Player.Run("press ScrollItem_Costume#4.OnBtnClick");
         Player.Run("press CatPopup.OnBtnBuyConfirm");
         Assert.True(Service.ACCOUNT.IsHaveCatToy(1, 3));
         Assert.Equal(950UL, Detail().gold);
@@ -242,9 +243,10 @@ public class CatPopupTests : GameTest
         Assert.Equal("04", Model(popup._catPos)._cat.startingAnimation);
         Assert.False(popup._btnCatAni.interactable);
 
+        OpenToys();
         for (int toy = 4; toy <= 8; toy++)
         {
-            Player.Run("press ScrollItem_Costume#" + ToyRow(toy) + ".OnBtnClick");
+            Player.Run("press ScrollItem_Costume#" + toy + ".OnBtnClick");
             Player.Run("press CatPopup.OnBtnBuyConfirm");
         }
         Assert.True(popup._btnCatAni.interactable);
@@ -274,7 +276,7 @@ public class CatPopupTests : GameTest
     {
         StartAtHome();
         Player.Run("press GameManager.OnBtnMyCat");
-        Assert.IsType<MyCatPopup>(TopPopup());
+        Assert.Equal("My cats", Assert.IsType<MyCatPopup>(TopPopup())._title.text);
         Assert.Equal("Coco", Find<ScrollItem_MyCat>(2)._nameText.text);
         Assert.True(Find<ScrollItem_MyCat>(1)._goodImage.gameObject.activeSelf);
         Assert.False(Find<ScrollItem_MyCat>(2)._goodImage.gameObject.activeSelf);
@@ -350,10 +352,12 @@ public class CatPopupTests : GameTest
         Player.Run("back");
     }
 
-    /// <summary>The row of toy 1-8 in the cat popup: three outfit rows come first.</summary>
-    static int ToyRow(int toy)
+    /// <summary>Switches the cat popup to its toys tab, where row n is toy n (1-8).</summary>
+    void OpenToys()
     {
-        return 3 + toy;
+        Player.Run("set CatPopup._accToggle off");
+        Player.Run("set CatPopup._catToyToggle on");
+        Player.Run("press CatPopup.OnToggleCatToy");
     }
 
     static CatModel Model(Transform catPos)

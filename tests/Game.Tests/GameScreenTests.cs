@@ -216,6 +216,7 @@ public class GameScreenTests : GameTest
     {
         StartPlaying();
 
+        OpenTab("PetShop");
         PressItem(Find<GameManager>()._petshopScroll, 1, "OnBtnClick");
 
         Assert.IsType<CatPopup>(TopPopup());
@@ -237,6 +238,7 @@ public class GameScreenTests : GameTest
     public void BuyFurnitureForGoldShowsItInTheRoomButNotForMissingDiamonds()
     {
         StartPlaying();
+        OpenTab("House");
         Transform house = Find<GameManager>()._houseScroll;
 
         PressItem(house, 4, "OnBtnClick");
@@ -254,6 +256,7 @@ public class GameScreenTests : GameTest
     public void TapFurnitureForGold()
     {
         StartPlaying();
+        OpenTab("House");
         PressItem(Find<GameManager>()._houseScroll, 1, "OnBtnClick");
         Player.Run("press QuitPopup.OnBtnConfirm");
 
@@ -288,6 +291,7 @@ public class GameScreenTests : GameTest
         StartPlaying();
         BuyCat(2);
         Player.Run("press PopupBuyCatResult.OnBtnNo");
+        OpenTab("House");
         PressItem(Find<GameManager>()._houseScroll, 2, "OnBtnClick");
         Player.Run("press QuitPopup.OnBtnConfirm");
         Furniture bowl = Find<Furniture>();
@@ -359,6 +363,7 @@ public class GameScreenTests : GameTest
 
     void BuyCat(int catID)
     {
+        OpenTab("PetShop");
         PressItem(Find<GameManager>()._petshopScroll, catID, "OnBtnClick");
         Player.Run("press BuyCatPopup.OnBtnYes");
     }

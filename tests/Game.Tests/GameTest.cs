@@ -100,6 +100,13 @@ public abstract class GameTest : IDisposable
         return (T)Player.Find(typeof(T).Name + "#" + n);
     }
 
+    /// <summary>Taps the menu's tab: "Work", "PetShop" or "House".</summary>
+    protected void OpenTab(string tab)
+    {
+        Player.Run("set GameManager._" + tab.ToLower() + "Toggle on");
+        Player.Run("press GameManager.OnToggle" + tab);
+    }
+
     /// <summary>Presses the list item of that id in that list.</summary>
     protected void PressItem(Transform list, int id, string method)
     {

@@ -114,6 +114,7 @@ public class MissionTests : GameTest
         // Mission 2 needs cat 2.
         Player.Wait(1f);
         Assert.Null(TopPopup());
+        OpenTab("PetShop");
         PressItem(Find<GameManager>()._petshopScroll, 2, "OnBtnClick");
         Player.Run("press BuyCatPopup.OnBtnYes");
         Player.Run("press PopupBuyCatResult.OnBtnNo");
@@ -123,6 +124,7 @@ public class MissionTests : GameTest
         Assert.Equal("5", Find<GameManager>()._diaValue.text);
 
         // Mission 3 needs the cushion; its bed reply furnishes the room.
+        OpenTab("House");
         PressItem(Find<GameManager>()._houseScroll, 1, "OnBtnClick");
         Player.Run("press QuitPopup.OnBtnConfirm");
         CloseTips();
