@@ -402,10 +402,10 @@ namespace UnityEngine
                     Debug.LogError(root.name + ": no placeholder for " + line);
                 foreach (GameObject go in placed)
                 {
-                    if (parent != null)
-                        go.transform.Attach(parent.transform);
-                    else
+                    if (words[1] == "off")
                         go.SetActive(false);
+                    else if (parent != null)
+                        go.transform.Attach(parent.transform);
                 }
             }
         }
