@@ -58,8 +58,14 @@ public abstract class GameTest : IDisposable
         return Player;
     }
 
+    /// <summary>From here on the shared server stand-in keeps its state in a file, as the program does.</summary>
+    protected static void KeepServerState()
+    {
+        Server.StatePath = Path.Combine(Path.GetTempPath(), "GameTests.GameServer." + Server.Port + ".json");
+    }
+
     /// <summary>
-    /// A new start of the server stand-in from the file that the shared one keeps from the test's start on; the game
+    /// A new start of the server stand-in from the file that the shared one keeps since KeepServerState; the game
     /// reaches the new one until the test ends.
     /// </summary>
     protected static void RestartServer()
@@ -67,11 +73,6 @@ public abstract class GameTest : IDisposable
         GameServer server = new GameServer(0) { StatePath = Server.StatePath };
         server.Start();
         Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
-    }
-
-    protected static void KeepServerState()
-    {
-        Server.StatePath = Path.Combine(Path.GetTempPath(), "GameTests.GameServer." + Server.Port + ".json");
     }
 
     /// <summary>An exception in the game's code is logged as Unity logs it; here it fails the test.</summary>
