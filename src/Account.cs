@@ -395,9 +395,9 @@ public class Account : IService, MessageManager.IMessageObserver
                 {
                     continue;
                 }
-                // Removing at i shifts the next buff down into slot i, and the loop then moves
-                // past it, so that buff is skipped this tick and handled on the next one.
-                _userInfoDetail.buffInfo.RemoveAt(i);
+                // Removing at i shifts the next buff down into slot i, so i steps back to handle
+                // that buff this tick too.
+                _userInfoDetail.buffInfo.RemoveAt(i--);
             }
         }
 

@@ -295,8 +295,21 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
         _error                              = www.error;
         if(www.error == null)
         {
-            // A new reference starts with a count of 1.
-            _storedAssetBundles.Add(assetBundleName, new AssetBundleRef(assetBundleName, www.assetBundle));
+            AssetBundleRef storedBundle     = null;
+            // A store of the same bundle that finished first holds it already; this one adds a user.
+            if(_storedAssetBundles.TryGetValue(assetBundleName, out storedBundle))
+            {
+                storedBundle.UpdateReferencedCount(1);
+            }
+            else
+            {
+                // A new reference starts with a count of 1.
+                _storedAssetBundles.Add(assetBundleName, new AssetBundleRef(assetBundleName, www.assetBundle));
+            }
+        }
+        else
+        {
+            _downloadingErrors[assetBundleName] = www.error;
         }
 
         // Only the top-level store waits for its dependencies and resets the state. Dependency
@@ -311,11 +324,11 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
                 {
                     string error;
                     AssetBundleRef assetBundleRef   = GetAssetBundleRef(dependencyNameList[i], out error);
-                    if(null == assetBundleRef)
+                    if(null == assetBundleRef && !_downloadingErrors.ContainsKey(dependencyNameList[i]))
                     {
                         yield return null;
                         // After waiting a frame, -1 plus the loop's ++i restarts the check at the
-                        // first dependency. The loop ends only when all of them are stored.
+                        // first dependency. The loop ends when each of them is stored or failed.
                         i                           = -1;
                     }
                 }
@@ -428,6 +441,9 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
 
     protected void UnloadAssetBundleInternal(string assetBundleName)
     {
+        // Its request, finished or not, is let go, so the next load starts a new one.
+        _downloadingWWWs.Remove(assetBundleName);
+
         string error;
         AssetBundleRef bundle               = GetAssetBundleRef(assetBundleName, out error);
 
@@ -492,6 +508,7 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
         if(null == bundle)
         {
             WWW www                         = LoadFromCacheOrDownload(assetBundleName);
+            _downloadingErrors.Remove(assetBundleName);
             // withDependencies false marks this as a dependency, so its coroutine does not wait or
             // reset the state.
             StartCoroutine(WaitForStoringAssetBundle(www, assetBundleName, !withDependencies));
@@ -525,8 +542,9 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
             }
         }
 
-        string error;
-        AssetBundleRef bundle                   = GetAssetBundleRef(assetBundleName, out error);
+        // Looked up directly: its dependencies may be gone already.
+        AssetBundleRef bundle                   = null;
+        _storedAssetBundles.TryGetValue(assetBundleName, out bundle);
         if(null != bundle)
         {
             if(bundle.UpdateReferencedCount(-1) == 0)

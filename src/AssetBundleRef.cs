@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 /// <summary>
 /// Pairs a loaded bundle with a count of its users. The owner unloads it when the count reaches
@@ -94,7 +95,7 @@ public class AssetBundleRef
         {
             return LoadAllAssetFromAssetName<T>();
         }
-        return assetBundle.LoadAllAssets() as T[];
+        return assetBundle.LoadAllAssets().OfType<T>().ToArray();
     }
 
     public AssetBundleRequest LoadAssetAsync(string assetName, System.Type type)

@@ -321,11 +321,10 @@ public class CatMissionPopup : PopupBase
 		case EMissionRewardType.BUFF:
 			{
 				BUFF_DATA      	    buffdata = BuffDB.GET_BUFF_DBDATA(data.value);
-				// Only the Hours component is shown, so durations of a day or more lose whole
-				// days. For example, 90000 seconds becomes 1 day 1 hour and shows as "1".
+				// The whole hours are shown, days included. For example, 90000 seconds shows as "25".
 				System.TimeSpan timespan = System.TimeSpan.FromSeconds(buffdata.time);
 
-				_context.text = string.Format(mission.reply_reward_string[index], timespan.Hours.ToString(), buffdata.value);
+				_context.text = string.Format(mission.reply_reward_string[index], ((int)timespan.TotalHours).ToString(), buffdata.value);
 			}
 			break;
 		case EMissionRewardType.FURNITURE:

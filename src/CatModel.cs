@@ -237,7 +237,7 @@ public class CatModel : MonoBehaviour
 
 	/// <summary>
 	/// The gem button shows only when the gem cooldown has run out and the cat has at least 1 love.
-	/// With auto-collect on, it flies off by itself.
+	/// With auto-collect on, it flies off by itself, once: not while it flies or its request waits.
 	/// </summary>
 	private void	UpdateHeart()
 	{
@@ -246,7 +246,8 @@ public class CatModel : MonoBehaviour
 		{
 			_btn_dia.gameObject.SetActive(true);
 
-			if(Service.ACCOUNT.IsGetDiaAuto() == true)
+			if(Service.ACCOUNT.IsGetDiaAuto() == true && _btn_dia.gameObject.GetComponent<iTween>() == null &&
+			   _requestHandle == InvalidDefine.InvalidHTTPRequestHandle())
 			{
 				OnBtnCatDia();
 			}
@@ -431,7 +432,7 @@ public class CatModel : MonoBehaviour
 			touchTouch.SetTouchTouch(_touchPos, ECostType.DIA, data.touch_dia_value);
 			Service.ACCOUNT.CatTouch(_catID);
 			// Gems are granted through a server request, while gold is added locally right away.
-			StartCoroutine(GetCashCorutine(data.touch_dia_value));
+			StartCoroutine(GetCashCorutine(data.touch_dia_value, false));
 		}
 	}
 
@@ -476,19 +477,22 @@ public class CatModel : MonoBehaviour
 	#region UTIL
 	/// <summary>
 	/// Polls the request once per frame until a result arrives. The cat's gem state is updated only
-	/// after a successful response.
+	/// after a successful response for that gem, not for a touch's gems.
 	/// </summary>
-	private IEnumerator GetCashCorutine(ulong amount)
+	private IEnumerator GetCashCorutine(ulong amount, bool isCatDia = true)
 	{
 		_requestHandle = Service.ACCOUNT.GetCash(amount);
+		// Another request may take _requestHandle meanwhile; this one waits for its own.
+		int requestHandle = _requestHandle;
 		IService.HttpResult result = null;
-		while ((result = Service.ACCOUNT.PopResult(_requestHandle, false)) == null)
+		while ((result = Service.ACCOUNT.PopResult(requestHandle, false)) == null)
 		{
 			yield return null;
 		}
 
-		_requestHandle = 0x0FFFFFFF;
-		if(result.IsSuccess() == true)
+		if(_requestHandle == requestHandle)
+			_requestHandle = 0x0FFFFFFF;
+		if(result.IsSuccess() == true && isCatDia)
 		{
 			Service.ACCOUNT.GetCatDia(_catID);
 		}

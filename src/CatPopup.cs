@@ -684,7 +684,7 @@ public class CatPopup : PopupBase
 
     /// <summary>
     /// Applies whichever costume or toy is still pending once the gem charge succeeds. On failure,
-    /// the selection is left as it was.
+    /// the selection is dropped, as a cancel does.
     /// </summary>
     IEnumerator BuyCorutine(ulong amount)
     {
@@ -722,6 +722,10 @@ public class CatPopup : PopupBase
                     _toyIndex = -1;
                 }
             }
+        }
+        else
+        {
+            OnBtnBuyCancel();
         }
         popup.ClosePopUp();
     }

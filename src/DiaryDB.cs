@@ -48,11 +48,11 @@ public class DiaryDB : DataAccessor<DIARY_DATA, int, List<DIARY_DATA>>
             _db_data.cat_id = GetInt(item["cat_id"]);
 
             _db_data.bg = item["bg"];
-            // Reads up to 8 teller columns. Empty cells are skipped, so the two lists can differ
-            // in length and stop lining up by number.
+            // Reads up to 8 teller columns. A page is a text cell that is not empty, and its icon
+            // cell is kept with it, even when empty, so the two lists line up by number.
             for (int j=0; j<8; j++)
             {
-                if (item["teller_icon_"+(j+1)] != string.Empty)
+                if (item["teller_context_"+(j+1)] != string.Empty)
                 {
                     _db_data.teller_icon.Add(item["teller_icon_"+(j+1)]);
                 }

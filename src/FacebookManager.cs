@@ -111,7 +111,7 @@ public class FacebookManager : MonoBehaviour
         }
 
         // FB.Init finishes asynchronously, so on the first call this can still be false; SetInit
-        // updates only _isLoggedIn.
+        // updates it once the SDK is ready.
         _isInitialized = FB.IsInitialized;
     }
 
@@ -127,6 +127,7 @@ public class FacebookManager : MonoBehaviour
         }
 
         _isLoggedIn = FB.IsLoggedIn;
+        _isInitialized = FB.IsInitialized;
     }
 
     /// <summary>

@@ -44,9 +44,10 @@ public class Furniture : MonoBehaviour
 			{
 				_btnDia.gameObject.SetActive(true);
 
-				// With auto-collect on, this runs every frame the button is up, so repeated tweens
-				// are only kept from paying twice by the request-handle check in OnDiaAniEnd.
-				if (Service.ACCOUNT.IsGetDiaAuto() == true)
+				// With auto-collect on, the button flies off by itself, once: not while it flies or
+				// its request waits.
+				if (Service.ACCOUNT.IsGetDiaAuto() == true && _btnDia.gameObject.GetComponent<iTween>() == null &&
+					_requestHandle == InvalidDefine.InvalidHTTPRequestHandle())
 				{
 					OnBtnDia();
 				}

@@ -197,6 +197,7 @@ public class LoginManager : MonoBehaviour
 						else
 						{
 							Debug.Log(string.Format("{0} Failed", _state));
+							_state = State.Count;
 						}
 					}
 				}

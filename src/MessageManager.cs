@@ -94,7 +94,7 @@ public class MessageManager : MonoSingleton<MessageManager> {
 		_httpProtocolTable[(int)HTTPProtocol.EHTTPProtocol.Coupon] = "coupon.php";
 		_httpProtocolTable[(int)HTTPProtocol.EHTTPProtocol.TutorialClear] = "tutorial_clear.php";
 		_httpProtocolTable[(int)HTTPProtocol.EHTTPProtocol.AppInstallReward] = "banner_install.php";
-		_httpProtocolTable[(int)HTTPProtocol.EHTTPProtocol.AppLinkReward] = "tutorial_clear.php";
+		_httpProtocolTable[(int)HTTPProtocol.EHTTPProtocol.AppLinkReward] = "banner_link.php";
 	}
 	
 	public int RequestHTTP(HTTPProtocol.EHTTPProtocol protocol, Dictionary<string, string> param) {

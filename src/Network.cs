@@ -161,6 +161,7 @@ public class Network {
 			UnityEngine.Debug.Log ("WWW '" + www.url + "' Error : " + www.error);			
 		}
 		_httpResponseDataList.AddLast(httpResponseData);		
+		www.Dispose();
 	}
 
 	// Private Method

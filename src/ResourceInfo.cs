@@ -283,6 +283,7 @@ public class ResourceInfo
     private void FillUpdatingAssetBundleList()
     {
         _updatingAssetBundleList.Clear();
+        _updatingEntryAssetBundleList.Clear();
         Dictionary<string, AssetBundleInfo>.Enumerator enumerator = _assetBundleInfoMap.GetEnumerator();
         while (enumerator.MoveNext())
         {
@@ -323,6 +324,7 @@ public class ResourceInfo
             _status = EStatus.Error;
             Debug.Log("Erorr : Can't download 'resource_info.dat'");
         }
+        www.Dispose();
     }
 
     private void PrintResourceInfo()

@@ -75,7 +75,7 @@ public class ResourceManager : MonoSingleton<ResourceManager>
     {
         get
         {
-            if (_status == EStatus.ResourceUpdate)
+            if (_status == EStatus.ResourceUpdate || _status == EStatus.DownloadEntryAssetBundle)
                 return Mathf.RoundToInt(_downloadWWW != null ? _downloadWWW.Progress * 100 : 100);
             else if (_status == EStatus.StoreSceneResource)
                 return _storingPercent;

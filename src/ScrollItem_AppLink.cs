@@ -58,12 +58,13 @@ public class ScrollItem_AppLink : MonoBehaviour
         else
         {
             // On a failed download a black placeholder is shown, so the row never keeps a missing
-            // sprite.
-            Texture2D texture = Texture2D.blackTexture;
+            // sprite. It is a copy, so the engine's shared black texture keeps its size.
+            Texture2D texture = Instantiate(Texture2D.blackTexture);
             TextureScale.Bilinear(texture, 625, 107);
             _banner.sprite = Sprite.Create(texture, new Rect(0, 0, 625, 107), new Vector2());
             Debug.Log("Error downloading image: " + www.error);
         }
+        www.Dispose();
     }
 
     public void OnBtnInstall()

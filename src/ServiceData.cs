@@ -234,15 +234,12 @@ public static class ServiceData
                 if (catdata.index == 1)
                 {
                     ServiceData.CatInfo cat = new ServiceData.CatInfo(catdata.index, true, 50, 0, 600, 0, 600, 0, 0);
-                    // This adds through Service.ACCOUNT.userInfoDetail and not through this
-                    // instance, so calling it on any other UserInfoDetail fills that object's cats
-                    // instead of its own.
-                    Service.ACCOUNT.userInfoDetail.cats.Add(cat);
+                    cats.Add(cat);
                 }
                 else
                 {
                     ServiceData.CatInfo cat = new ServiceData.CatInfo(catdata.index, false, 50, 0, 600, 0, 600, 0, 0);
-                    Service.ACCOUNT.userInfoDetail.cats.Add(cat);
+                    cats.Add(cat);
                 }
             }
         }

@@ -400,10 +400,8 @@ public class SettingPopup : PopupBase
     public void OnBtnCutScene()
     {
         SoundManager.Instance.PlayEffect(SOUND_EFFECT_TYPE.SOUND_TYPE_BTN_CLICK);
-        if (_requestHandle == InvalidDefine.InvalidHTTPRequestHandle())
-        {
-            StartCoroutine(GetCashCorutine());
-        }
+        ProloguePopup popup = PopupManager.Instance.ShowPopUp(PopupType.ProloguePopup) as ProloguePopup;
+        popup.SetPopUp();
     }
 
     public void OnBtnTutorial()

@@ -106,8 +106,8 @@ public class TextManager : MonoBehaviour
 		string assetBundleName = ASSETBUNDLE_NAME_PREFIX + "." + nation.ToString ().ToLower();
 		string out_message ;
 		AssetBundleRef assetBundleRef = MonoSingleton<AssetBundleManager>.Instance.GetAssetBundleRef (assetBundleName, out out_message) ;
-		// When the bundle is missing this only logs, so _initialized stays false and _dicui and
-		// _dicerror are not loaded on this path.
+		// When the bundle is missing this only logs, so _initialized stays false and no table is
+		// loaded.
 		if (assetBundleRef == null)
 		{
 			Debug.Log (out_message);
@@ -116,6 +116,12 @@ public class TextManager : MonoBehaviour
 		{
 			TextAsset stringTable = assetBundleRef.LoadAsset(filename) as TextAsset ;
 			_dicstring = JsonFx.Json.JsonReader.Deserialize<Dictionary<string,string>>(stringTable.text);
+
+			TextAsset uiTable = assetBundleRef.LoadAsset(UI_TEXT_FILENAME) as TextAsset ;
+			_dicui = JsonFx.Json.JsonReader.Deserialize<Dictionary<string,string>>(uiTable.text);
+
+			TextAsset errTable = assetBundleRef.LoadAsset(ERROR_TEXT_FILENAME) as TextAsset ;
+			_dicerror = JsonFx.Json.JsonReader.Deserialize<Dictionary<string,string>>(errTable.text);
 			
 			_initialized = true;
 		}

@@ -73,9 +73,11 @@ public static class UDPProtocol {
 	}
 	public static int WriteValueToBuffer(byte[] buffer, int offset, string value, int length) {
 		byte[] encoded = System.Text.Encoding.UTF8.GetBytes(value);
+		// The text and its terminator stay inside the field.
+		int count = Math.Min(encoded.Length, length - 1);
 		
-		Buffer.BlockCopy(encoded, 0, buffer, offset, encoded.Length);
-		buffer[offset + encoded.Length] = 0x00;
+		Buffer.BlockCopy(encoded, 0, buffer, offset, count);
+		buffer[offset + count] = 0x00;
 		
 		return offset + length;
 	}
@@ -107,7 +109,9 @@ public static class UDPProtocol {
 		Array.Copy(buffer, offset, tempBytes, 0, length);
 		
 		outOffset = offset + length;
+		// The text ends at its terminator; the zeros after it are padding.
+		int end = Array.IndexOf(tempBytes, (byte)0x00);
 		
-		return System.Text.Encoding.UTF8.GetString(tempBytes);
+		return System.Text.Encoding.UTF8.GetString(tempBytes, 0, end < 0 ? length : end);
 	}
 };

@@ -7,8 +7,8 @@ using UnityEngine;
 public class AnalyticsManager : MonoBehaviour   {
 
     /// <summary>
-    /// Must be assigned in the scene; an instance created by Instance leaves it null, so logging
-    /// throws.
+    /// Must be assigned in the scene; an instance created by Instance leaves it null, and logging is
+    /// then skipped.
     /// </summary>
     public GoogleAnalyticsV4 gav4;
 
@@ -37,6 +37,8 @@ public class AnalyticsManager : MonoBehaviour   {
 
     public void LogEvent(string category, string action)
     {
+        if (gav4 == null)
+            return;
         gav4.LogEvent(new EventHitBuilder()
             .SetEventCategory(category)
             .SetEventAction(action)
@@ -48,6 +50,8 @@ public class AnalyticsManager : MonoBehaviour   {
     /// </summary>
     public void LogItem(string transactionID, string name, string sku, double price )
     {
+        if (gav4 == null)
+            return;
         gav4.LogItem(new ItemHitBuilder()
             .SetTransactionID(transactionID)
             .SetName(name)

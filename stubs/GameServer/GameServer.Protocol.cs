@@ -111,7 +111,7 @@ public sealed partial class GameServer
         }
 
         // tutorial_clear.php and coupon.php name the account by uid, the rest by session key.
-        Account account = (name == "coupon.php" || (name == "tutorial_clear.php" && param.ContainsKey("game") == false))
+        Account account = (name == "coupon.php" || name == "tutorial_clear.php")
             ? _accounts.Find(a => a.uid.ToString() == param["uid"])
             : _accounts.Find(a => a.auth == param["auth"]);
         if (account == null)
@@ -132,7 +132,9 @@ public sealed partial class GameServer
                 account.push = !account.push;
                 return Reply("0");
             case "tutorial_clear.php":
-                return param.ContainsKey("game") ? AppLinkReward(account, param["game"]) : TutorialClear(account);
+                return TutorialClear(account);
+            case "banner_link.php":
+                return AppLinkReward(account, param["game"]);
             case "banner_install.php":
                 return PartnerReward(account.installedBanners.Add(param["banner_name"]), account, "Partner game install reward");
             case "coupon.php":

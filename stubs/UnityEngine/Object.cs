@@ -79,6 +79,9 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
+            // An asset such as a texture is copied by itself.
+            if (source == null)
+                return (Object)original.MemberwiseClone();
 
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             PlayerLoop.Batch(() =>

@@ -175,10 +175,8 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public static Texture2D blackTexture
-        {
-            get { return new Texture2D { name = "blackTexture", width = 4, height = 4 }; }
-        }
+        // One texture that the engine shares with every user, as Unity's is.
+        public static Texture2D blackTexture { get; } = new Texture2D { name = "blackTexture", width = 4, height = 4 };
 
         // Blank: only the size changes.
         public bool Resize(int width, int height)

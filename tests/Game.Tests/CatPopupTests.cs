@@ -198,6 +198,16 @@ public class CatPopupTests : GameTest
         Assert.Equal(0, Service.ACCOUNT.GetCatInfo(1).costume_index);
         Assert.True(basic._equipObj.activeSelf);
         Assert.True(ribbon._haveObj.activeSelf);
+
+        // The server refuses the crown's diamonds; a toy chosen next is the one bought.
+        Detail().dia = 5;
+        Player.Run("press ScrollItem_Costume#3.OnBtnClick");
+        Player.Run("press CatPopup.OnBtnBuyConfirm");
+        Assert.False(Service.ACCOUNT.GetCatCostumeInfo(1, 3).ishave);
+        OpenToys();
+        Player.Run("press ScrollItem_Costume#4.OnBtnClick");
+        Player.Run("press CatPopup.OnBtnBuyConfirm");
+        Assert.True(Service.ACCOUNT.IsHaveCatToy(1, 3));
     }
 
     [Fact]

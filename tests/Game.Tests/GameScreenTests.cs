@@ -274,8 +274,10 @@ public class GameScreenTests : GameTest
 
         Player.Run("press CatModel#" + CatModelIndex(1) + ".OnBtnCat");
         Assert.InRange(Account().gold, 510UL, 519UL);
+        Service.ACCOUNT.GetCatInfo(2).dia_cooltime = 0;
         Player.Run("press CatModel#" + CatModelIndex(2) + ".OnBtnCat");
         Assert.Equal(1UL, Account().dia);
+        Assert.True(Service.ACCOUNT.GetCatInfo(2).dia_cooltime == 0, "the cat's own diamond is still there to collect");
 
         for (int i = 0; i < 15; i++)
             Player.Run("press CatModel#" + CatModelIndex(1) + ".OnBtnCat");
@@ -308,6 +310,29 @@ public class GameScreenTests : GameTest
         Assert.Equal(2UL, Account().dia);
         Assert.True(Service.ACCOUNT.GetCatInfo(catID).dia_cooltime > 0, "the cat's diamond comes again later");
         Assert.True(Service.ACCOUNT.GetFurnitureInfo(2).cooltime > 0, "the bowl's diamond comes again later");
+    }
+
+    [Fact]
+    public void AutoCollectFliesEachDiamondOnceAndPaysItOnce()
+    {
+        StartPlaying();
+        OpenTab("House");
+        PressItem(Find<GameManager>()._houseScroll, 2, "OnBtnClick");
+        Player.Run("press QuitPopup.OnBtnConfirm");
+        Service.ACCOUNT.GetCash(5);
+        Player.Run("press GameManager.OnBtnShop");
+        Player.Run("press ShopPopup.OnBtnItemShop");
+        Player.Run("press ShopPopup.OnBtnItem 1");
+        Player.Run("press ShopPopup.OnBtnClose");
+        CatModel cat = Find<CatModel>();
+        Service.ACCOUNT.GetCatInfo(cat.GetCatID()).dia_cooltime = 0;
+        Service.ACCOUNT.GetFurnitureInfo(2).cooltime = 0;
+
+        Player.Wait(0.5f);
+        Assert.Single(cat._btn_dia.gameObject.GetComponents<iTween>());
+        Assert.Single(Find<Furniture>()._btnDia.gameObject.GetComponents<iTween>());
+        Player.Wait(2f);
+        Assert.Equal(2UL, Account().dia);
     }
 
     [Fact]

@@ -68,15 +68,15 @@ public class SettingsShopTests : GameTest
     }
 
     [Fact]
-    public void GuideButtonGivesFiveHundredDiamonds()
+    public void GuideButtonShowsThePrologueAgain()
     {
         StartAsGuest();
         Player.Run("press GameManager.OnBtnSetting");
         Player.Run("press SettingPopup.OnBtnCutScene");
 
-        Assert.Equal(500UL, Service.ACCOUNT.userInfoDetail.dia);
-        Player.Run("press SettingPopup.OnBtnClose");
-        Assert.Equal("500", Find<GameManager>()._diaValue.text);
+        ProloguePopup prologue = Assert.IsType<ProloguePopup>(TopPopup());
+        Assert.Equal(Text("text_prologue_1"), prologue._context[0].text);
+        Assert.Equal(0UL, Service.ACCOUNT.userInfoDetail.dia);
     }
 
     [Fact]
@@ -277,6 +277,8 @@ public class SettingsShopTests : GameTest
         StartAsGuest();
         Player.Run("press GameManager.OnBtnAppLink");
         Assert.Equal(3, Find<AppLinkPopup>()._appLinkItemScroll.childCount);
+        // The banners are not served, so each row shows a black placeholder of its own.
+        Assert.Equal(4, Texture2D.blackTexture.width);
 
         Player.Run("press ScrollItem_AppLink.OnBtnInstall");
         Assert.Contains("OpenURL market://details?id=com.example.puppybakery", Output.ToString());
