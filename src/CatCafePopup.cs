@@ -286,7 +286,7 @@ public class CatCafePopup : PopupBase
 		{
 			yield return null;
 		}
-		_requestHandle = 268435455;
+		_requestHandle = InvalidDefine.InvalidHTTPRequestHandle();
 		popup.ClosePopUp();
 
 		if (result.IsSuccess())

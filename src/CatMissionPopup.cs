@@ -385,9 +385,8 @@ public class CatMissionPopup : PopupBase
 			yield return null;
 		}
 
-		// Clears the handle once the result arrives so another cash request can start. The literal
-		// is set directly here instead of through InvalidDefine.InvalidHTTPRequestHandle().
-		_requestHandle = 268435455;
+		// Clears the handle once the result arrives so another cash request can start.
+		_requestHandle = InvalidDefine.InvalidHTTPRequestHandle();
 
 		if (result.IsSuccess())
 		{
@@ -410,7 +409,7 @@ public class CatMissionPopup : PopupBase
 			yield return null;
 		}
 
-		_requestHandle = 268435455;
+		_requestHandle = InvalidDefine.InvalidHTTPRequestHandle();
 
 		// The local DIA balance drops only after the server confirms. GetCashCorutine does not
 		// update the local balance after it succeeds.

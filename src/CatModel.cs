@@ -491,7 +491,7 @@ public class CatModel : MonoBehaviour
 		}
 
 		if(_requestHandle == requestHandle)
-			_requestHandle = 0x0FFFFFFF;
+			_requestHandle = InvalidDefine.InvalidHTTPRequestHandle();
 		if(result.IsSuccess() == true && isCatDia)
 		{
 			Service.ACCOUNT.GetCatDia(_catID);

@@ -689,7 +689,7 @@ public class GameManager : MonoBehaviour
 
         // The handle is replaced once its result has been popped, so the same request is not
         // polled again.
-        _requestHandle = 268435455;
+        _requestHandle = InvalidDefine.InvalidHTTPRequestHandle();
 
         if(result.IsSuccess() == true)
         {
@@ -775,7 +775,7 @@ public class GameManager : MonoBehaviour
             yield return null;
         }
 
-        _requestHandle = 268435455;
+        _requestHandle = InvalidDefine.InvalidHTTPRequestHandle();
 
         if (result.IsSuccess() == true)
         {

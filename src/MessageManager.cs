@@ -61,7 +61,7 @@ public class MessageManager : MonoSingleton<MessageManager> {
 
 	public int NextRequestHandle(){
 		++_currentHTTPRequestHandle;
-		if(_currentHTTPRequestHandle == 0x0FFFFFFF){
+		if(_currentHTTPRequestHandle == InvalidDefine.InvalidHTTPRequestHandle()){
 			_currentHTTPRequestHandle = 0;
 		}
 		

@@ -153,7 +153,7 @@ public class PurchaseManager : MonoBehaviour
 			yield return null;
 		
 		popup.ClosePopUp ();
-		requestHandle = 268435455;
+		requestHandle = InvalidDefine.InvalidHTTPRequestHandle();
 		
 		if (result.IsSuccess ()) {
 			Debug.Log ("GmSign Success");

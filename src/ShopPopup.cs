@@ -240,9 +240,8 @@ public class ShopPopup : PopupBase
             yield return null;
 
 
-        // Resets the handle so the next diamond request may start; the guard compares against
-        // InvalidHTTPRequestHandle, so both values must agree.
-        _requestHandle = 268435455;
+        // Resets the handle so the next diamond request may start.
+        _requestHandle = InvalidDefine.InvalidHTTPRequestHandle();
         if (result.IsSuccess())
         {
 
@@ -262,7 +261,7 @@ public class ShopPopup : PopupBase
             yield return null;
         
 
-        _requestHandle = 268435455;
+        _requestHandle = InvalidDefine.InvalidHTTPRequestHandle();
         if (result.IsSuccess())
         {
 			Service.ACCOUNT.UseResource(exDB.from_cost_type, (ulong)exDB.from_cost_value);
@@ -281,7 +280,7 @@ public class ShopPopup : PopupBase
             yield return null;
 
 
-        _requestHandle = 268435455;
+        _requestHandle = InvalidDefine.InvalidHTTPRequestHandle();
         if (result.IsSuccess())
         {
             Service.ACCOUNT.AddBuff(itemShopDB.buff_id);

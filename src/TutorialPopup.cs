@@ -460,7 +460,7 @@ public class TutorialPopup : PopupBase
             yield return null;
 
 
-        _requestHandle = 268435455;
+        _requestHandle = InvalidDefine.InvalidHTTPRequestHandle();
 
         if (result.IsSuccess())
         {
