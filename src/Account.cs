@@ -461,7 +461,7 @@ public class Account : IService, MessageManager.IMessageObserver
 
         _userInfoDetail.acceptgold = 0;
         // The same 600 is used by SelectJob, so switching jobs restarts the collection timer.
-        _userInfoDetail.acceptgold_cooltime = 600;
+        _userInfoDetail.acceptgold_cooltime = Defines.START_USER_ACCEPTGOLD_COOLTIME;
 
         Singleton<GameConfigManager>.Instance.SetUserAcceptGold();
     }
@@ -485,7 +485,7 @@ public class Account : IService, MessageManager.IMessageObserver
         _userInfoDetail.ishome = false;
         _userInfoDetail.currentjob = jobID;
 		_userInfoDetail.selectjob_cooltime = 0;
-		_userInfoDetail.acceptgold_cooltime = 600;
+		_userInfoDetail.acceptgold_cooltime = Defines.START_USER_ACCEPTGOLD_COOLTIME;
 
         Singleton<GameConfigManager>.Instance.SetUserIsHome();
         Singleton<GameConfigManager>.Instance.SetUserCurrentJobInfo();
@@ -575,15 +575,15 @@ public class Account : IService, MessageManager.IMessageObserver
 				{	// 구매
 					ServiceData.CatInfo catInfo = this.GetCatInfo(catID);
 					catInfo.ishave = true;
-					catInfo.love = 50;
-					catInfo.costume_index = 0;
+					catInfo.love = Defines.START_USER_CAT_LOVE;
+					catInfo.costume_index = Defines.START_USER_CAT_COSTUME;
                     // Buying a cat always equips costume slot 0, so the cat data must have at
                     // least one costume.
                     CAT_COSTUME_DATA costumeData = CatCostumeDB.GET_CAT_COSTUME_DBDATA(catInfo.costumes[0].costumid);
                     // Good never drops when a costume is gained. It becomes the higher of the
                     // current value and the costume's rating, clamped to 1..5. Example: current 2,
                     // costume 4 gives 4.
-                    catInfo.good = Mathf.Clamp(catInfo.good > costumeData.cat_good ? catInfo.good : costumeData.cat_good, 1, 5); ;
+                    catInfo.good = Mathf.Clamp(catInfo.good > costumeData.cat_good ? catInfo.good : costumeData.cat_good, Defines.MIN_CAT_GOOD, Defines.MAX_CAT_GOOD); ;
 
 					Singleton<GameConfigManager>.Instance.SetUserCatInfo();
 
@@ -594,10 +594,10 @@ public class Account : IService, MessageManager.IMessageObserver
 				{	// 구매
 					ServiceData.CatInfo catInfo = this.GetCatInfo(catID);
 					catInfo.ishave = true;
-					catInfo.love = 50;
-					catInfo.costume_index = 0;
+					catInfo.love = Defines.START_USER_CAT_LOVE;
+					catInfo.costume_index = Defines.START_USER_CAT_COSTUME;
 					CAT_COSTUME_DATA costumeData = CatCostumeDB.GET_CAT_COSTUME_DBDATA(catInfo.costumes[0].costumid);
-					catInfo.good = Mathf.Clamp(catInfo.good > costumeData.cat_good ? catInfo.good : costumeData.cat_good, 1, 5); ;
+					catInfo.good = Mathf.Clamp(catInfo.good > costumeData.cat_good ? catInfo.good : costumeData.cat_good, Defines.MIN_CAT_GOOD, Defines.MAX_CAT_GOOD); ;
 
 					Singleton<GameConfigManager>.Instance.SetUserCatInfo();
 
@@ -628,7 +628,7 @@ public class Account : IService, MessageManager.IMessageObserver
 					costemeInfo.ishave = true;
                     // Reads the costume at the index just equipped, which is the one being bought.
                     CAT_COSTUME_DATA costumeData = CatCostumeDB.GET_CAT_COSTUME_DBDATA(catInfo.costumes[catInfo.costume_index].costumid);
-                    catInfo.good = Mathf.Clamp(catInfo.good > costumeData.cat_good ? catInfo.good : costumeData.cat_good, 1, 5); ;
+                    catInfo.good = Mathf.Clamp(catInfo.good > costumeData.cat_good ? catInfo.good : costumeData.cat_good, Defines.MIN_CAT_GOOD, Defines.MAX_CAT_GOOD); ;
 
                     Singleton<GameConfigManager>.Instance.SetUserCatInfo();
                     this.UseResource(type, amount);
@@ -641,7 +641,7 @@ public class Account : IService, MessageManager.IMessageObserver
 					catInfo.costume_index = costemeInfo.index;
 					costemeInfo.ishave = true;
 					CAT_COSTUME_DATA costumeData = CatCostumeDB.GET_CAT_COSTUME_DBDATA(catInfo.costumes[catInfo.costume_index].costumid);
-					catInfo.good = Mathf.Clamp(catInfo.good > costumeData.cat_good ? catInfo.good : costumeData.cat_good, 1, 5); ;
+					catInfo.good = Mathf.Clamp(catInfo.good > costumeData.cat_good ? catInfo.good : costumeData.cat_good, Defines.MIN_CAT_GOOD, Defines.MAX_CAT_GOOD); ;
 
                     Singleton<GameConfigManager>.Instance.SetUserCatInfo();
                     this.UseResource(type, amount);
@@ -706,7 +706,7 @@ public class Account : IService, MessageManager.IMessageObserver
 
         ServiceData.CatInfo catInfo = this.GetCatInfo(catID);
         // Sets love to 10 and the love cooldown to 600, overwriting the current values.
-        catInfo.love = 10;
+        catInfo.love = Defines.RECOVERY_DEPRESSION_CAT_LOVE;
         catInfo.love_cooltime = 600;
 
         this.UseResource(type, amount);
@@ -741,7 +741,7 @@ public class Account : IService, MessageManager.IMessageObserver
     {
         // Cuts two hours from the cafe cooldown, never going below 0. Example: 3000 - 7200 gives
         // 0.
-        _userInfoDetail.catcafe_cooltime = Mathf.Clamp(_userInfoDetail.catcafe_cooltime - 7200, 0, 86400);
+        _userInfoDetail.catcafe_cooltime = Mathf.Clamp(_userInfoDetail.catcafe_cooltime - Defines.CATCAFE_COOLTIME_REDUCE, 0, 86400);
         Singleton<GameConfigManager>.Instance.SetUserCatCafeInfo();
     }
 
@@ -835,7 +835,7 @@ public class Account : IService, MessageManager.IMessageObserver
 	{
         ServiceData.CatInfo catInfo = this.GetCatInfo(catID);
         // Not saved here, so it relies on a later cat-info save.
-        catInfo.good = Mathf.Clamp(catInfo.good + 1, 1, 5);
+        catInfo.good = Mathf.Clamp(catInfo.good + 1, Defines.MIN_CAT_GOOD, Defines.MAX_CAT_GOOD);
 	}
 
     public void CatToyByMission(int catID, int cattoyID, bool isget)
@@ -1689,7 +1689,7 @@ public class Account : IService, MessageManager.IMessageObserver
     public int GetCurrentJobLevel()
     {
         // Any job other than the last upgraded one reports a fixed level of 10.
-        return (_userInfoDetail.currentjob == _userInfoDetail.job) ?  _userInfoDetail.joblevel : 10;
+        return (_userInfoDetail.currentjob == _userInfoDetail.job) ?  _userInfoDetail.joblevel : Defines.MAX_JOB_LEVEL;
     }
 
     public bool IsAbleSelectJob()
@@ -1714,7 +1714,7 @@ public class Account : IService, MessageManager.IMessageObserver
 
     public int GetJobLevel(int jobID)
     {
-        return (_userInfoDetail.job == jobID) ? _userInfoDetail.joblevel : 10;
+        return (_userInfoDetail.job == jobID) ? _userInfoDetail.joblevel : Defines.MAX_JOB_LEVEL;
     }
 
     // PTJob
@@ -1735,7 +1735,7 @@ public class Account : IService, MessageManager.IMessageObserver
 
     public int GetPTJobLevel(int ptjobID)
     {
-        return (_userInfoDetail.ptjob == ptjobID) ? _userInfoDetail.ptjoblevel : 10;
+        return (_userInfoDetail.ptjob == ptjobID) ? _userInfoDetail.ptjoblevel : Defines.MAX_PTJOB_LEVEL;
     }
 
 	public bool IsHaveCat(int catID)
@@ -1784,7 +1784,7 @@ public class Account : IService, MessageManager.IMessageObserver
 		{
 			if (_userInfoDetail.cats[i].ishave == true)
 			{
-				if(_userInfoDetail.cats[i].good < 5)
+				if(_userInfoDetail.cats[i].good < Defines.MAX_CAT_GOOD)
 					return false;
 			}
 		}

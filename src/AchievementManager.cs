@@ -205,7 +205,7 @@ public class AchievementManager : MonoBehaviour
             if (item.clear_count == count)
             {
                 //알바최고 레벨이 10이면 달성처리 완료
-                if(Service.ACCOUNT.userInfoDetail.ptjoblevel == 10)
+                if(Service.ACCOUNT.userInfoDetail.ptjoblevel == Defines.MAX_PTJOB_LEVEL)
                     GooglePlusManager.Instance.ProgressAchievement(info, item.gid);
             }
         }

@@ -138,7 +138,7 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
     {
         // The size is in megabytes, so 200 becomes 209,715,200 bytes. The cast to long comes
         // before the multiply so 2048 or more does not overflow int.
-        Caching.maximumAvailableDiskSpace   = (long)size * 1048576;
+        Caching.maximumAvailableDiskSpace   = (long)size * Defines.MEGA_BYTE;
     }
 
     public AssetBundleWWW DownloadAssetBundleToCache(string assetBundleName, int version)

@@ -204,7 +204,7 @@ public class CatBookPopup : PopupBase
 
         // Five fixed category buttons with IDs 1 through 5; the IDs are compared with
         // MissionDB.category in SetMissionList.
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Defines.MAX_MISSION_CATEGORY; i++)
         {
             GameObject obj = GameObject.Instantiate(_faceItemObj);
             ScrollItem_CatBook_Face item = obj.GetComponent<ScrollItem_CatBook_Face>();
@@ -294,7 +294,7 @@ public class CatBookPopup : PopupBase
         }
 
         // Two fixed diary categories with IDs 1 and 2, matched against DiaryDB.category.
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < Defines.MAX_DIARY_CATEGORY_COUNT; i++)
         {
             GameObject obj = GameObject.Instantiate(_faceItemObj);
             ScrollItem_CatBook_Face item = obj.GetComponent<ScrollItem_CatBook_Face>();

@@ -47,7 +47,7 @@ public class CatCafeDB : DataAccessor<CATCAFE_DATA, int, List<CATCAFE_DATA>> {
             data.limit_cat_count = DataAccessor<CATCAFE_DATA, int, List<CATCAFE_DATA>>.GetInt(keyValueSet["limit_cat_count"]);
             // Reads percentage_1 through percentage_5 into slots 0 to 4; percentage must be
             // created with at least 5 slots, and each column must exist.
-            for (int j = 0; j < 5; j++)//5단계 까지
+            for (int j = 0; j < Defines.MAX_CATCAFE_PERCENTAGE_COUNT; j++)//5단계 까지
             {
                 data.percentage[j] = DataAccessor<CATCAFE_DATA, int, List<CATCAFE_DATA>>.GetFloat(keyValueSet["percentage_" + (j + 1).ToString()]);
             }

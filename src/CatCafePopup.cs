@@ -127,7 +127,7 @@ public class CatCafePopup : PopupBase
 	public GameObject _catObj;
 
 	[Header("Buttons")]
-	public CatCafeButton[] _buttons = new CatCafeButton[3];
+	public CatCafeButton[] _buttons = new CatCafeButton[Defines.MAX_CATCAFE_BUTTON_COUNT];
 
 	private int _requestHandle = InvalidDefine.InvalidHTTPRequestHandle();
 

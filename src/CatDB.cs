@@ -59,7 +59,7 @@ public class CatDB : DataAccessor<CAT_DATA, int, List<CAT_DATA>>
             parsingData.desc_buy = data["desc_buy"];
             // Reads columns toy_1 to toy_8 into toy[0] to toy[7]; the count of 8 must match the
             // array length in CAT_DATA, or the loop writes past the end.
-            for (int j = 0; j < 8; ++j)
+            for (int j = 0; j < Defines.MAX_CAT_TOY_COUNT; ++j)
             {
                 parsingData.toy[j] = GetInt(data["toy_"+ (j+1).ToString()]);
             }

@@ -39,7 +39,7 @@ public class CatMissionDB : DataAccessor<CAT_MISSION_DATA, int, List<CAT_MISSION
             // exist.
             parsingData.context_count = GetInt(data["context_count"]);
             // The loop bound of 3 must match the length of the context array in CAT_MISSION_DATA.
-            for(int j = 0; j < 3; ++j)
+            for(int j = 0; j < Defines.MAX_CAT_MISSION_CONTEXT_COUNT; ++j)
             {
                 parsingData.context[j] = data["context_string_" + (j + 1).ToString()];
             }
@@ -49,7 +49,7 @@ public class CatMissionDB : DataAccessor<CAT_MISSION_DATA, int, List<CAT_MISSION
             // All three reply slots are filled whatever reply_count says; reward_id[j] is read
             // from the column reward_(j+1), not reward_id_(j+1).
             parsingData.reply_count = GetInt(data["reply_count"]);
-            for (int j = 0; j < 3; ++j)
+            for (int j = 0; j < Defines.MAX_CAT_MISSION_REPLY_COUNT; ++j)
             {
                 parsingData.reply_string[j] = data["reply_string_" + (j + 1).ToString()];
                 parsingData.reply_result_string[j] = data["reply_result_string_" + (j + 1).ToString()];

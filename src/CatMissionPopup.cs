@@ -15,8 +15,8 @@ public class CatMissionPopup : PopupBase
 	public	GameObject		_nextObj;
 	
 	public	GameObject		_selectObj;
-	public	GameObject[]	_btnSelect = new GameObject[3];
-	public	Text[]			_btnSelectText = new Text[3];
+	public	GameObject[]	_btnSelect = new GameObject[Defines.MAX_CAT_MISSION_REPLY_COUNT];
+	public	Text[]			_btnSelectText = new Text[Defines.MAX_CAT_MISSION_REPLY_COUNT];
 	public	GameObject		_rewardObj;
 	
 	public	Text 			_btnNextText;
@@ -108,7 +108,7 @@ public class CatMissionPopup : PopupBase
 		
 		// The layout has three answer slots. reply_count above three is capped, and unused slots
 		// are hidden.
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < Defines.MAX_CAT_MISSION_REPLY_COUNT; i++)
 		{
 			if (data.reply_count > i)
 			{

@@ -47,10 +47,10 @@ public class CatModel : MonoBehaviour
 		Popup,
 	}
 
-	private int CatActionCoolTimeMin = 30;
-	private int CatActionCoolTimeMax = 40;
-	private int CatEmotionCoolTimeMin = 30;
-	private int CatEmotionCoolTimeMax = 40;
+	private int CatActionCoolTimeMin = Defines.MIN_CAT_ANI_COOLTIME;
+	private int CatActionCoolTimeMax = Defines.MAX_CAT_ANI_COOLTIME;
+	private int CatEmotionCoolTimeMin = Defines.MIN_CAT_EMO_COOLTIME;
+	private int CatEmotionCoolTimeMax = Defines.MAX_CAT_EMO_COOLTIME;
 	/// <summary>
 	/// Holds a handle only while a gem request is being polled, so OnDiaAniEnd can skip starting a
 	/// second request.
@@ -96,25 +96,25 @@ public class CatModel : MonoBehaviour
 		SystemManager.Instance.GameSetting.TryGetValue("cat_action_cooltime_min", out CatActionCoolTimeMin);
 		if(CatActionCoolTimeMin == 0)
 		{
-			CatActionCoolTimeMin = 30;
+			CatActionCoolTimeMin = Defines.MIN_CAT_ANI_COOLTIME;
 		}
 
 		SystemManager.Instance.GameSetting.TryGetValue("cat_action_cooltime_max", out CatActionCoolTimeMax);
 		if(CatActionCoolTimeMax == 0)
 		{
-			CatActionCoolTimeMax = 40;
+			CatActionCoolTimeMax = Defines.MAX_CAT_ANI_COOLTIME;
 		}
 
 		SystemManager.Instance.GameSetting.TryGetValue("cat_emotion_cooltime_min", out CatEmotionCoolTimeMin);
 		if(CatEmotionCoolTimeMin == 0)
 		{
-			CatEmotionCoolTimeMin = 30;
+			CatEmotionCoolTimeMin = Defines.MIN_CAT_EMO_COOLTIME;
 		}
 
 		SystemManager.Instance.GameSetting.TryGetValue("cat_emotion_cooltime_max", out CatEmotionCoolTimeMax);
 		if(CatEmotionCoolTimeMax == 0)
 		{
-			CatEmotionCoolTimeMax = 40;
+			CatEmotionCoolTimeMax = Defines.MAX_CAT_EMO_COOLTIME;
 		}
 
 		// Integer Random.Range excludes the max, so the defaults give an interval of 30 to 39

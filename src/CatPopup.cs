@@ -376,7 +376,7 @@ public class CatPopup : PopupBase
             Destroy(child.gameObject);
         }
         // The toy scroll always lists eight slots by index, whatever the cat owns.
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Defines.MAX_CAT_TOY_COUNT; i++)
         {
             GameObject obj = (GameObject)Instantiate(_accItemObj);
             ScrollItem_Costume item = obj.GetComponent<ScrollItem_Costume>();

@@ -176,7 +176,7 @@ public class DataManager : MonoBehaviour
         }
 
         _initialized = true;
-        Progress = 100;
+        Progress = Defines.MAX_PERCENT;
         Debug.Log (_tag + "LoadTable End");
     }
 
@@ -242,7 +242,7 @@ public class DataManager : MonoBehaviour
             _tables[tableName] = table;
         }
         _initialized = true;
-        Progress = 100;
+        Progress = Defines.MAX_PERCENT;
     }
 
     /// <summary>

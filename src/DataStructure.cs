@@ -74,7 +74,7 @@ public class CAT_DATA
     /// <summary>
     /// The length of 8 must equal the toy_n column count read in CatDB.
     /// </summary>
-    public int[] toy = new int[8];
+    public int[] toy = new int[Defines.MAX_CAT_TOY_COUNT];
     public int play_success_love;
     public ulong play_success_dia;
     public int play_fail_love;
@@ -241,7 +241,7 @@ public class CATCAFE_DATA
     /// <summary>
     /// The array is created with 5 slots and has no loader here.
     /// </summary>
-    public float[] percentage = new float[5];    
+    public float[] percentage = new float[Defines.MAX_CATCAFE_PERCENTAGE_COUNT];    
 }
 
 public class MISSION_DATA
@@ -251,10 +251,10 @@ public class MISSION_DATA
     public string context;
     public int open_condition;
     public int reply_count;
-    public string[] reply_string = new string[3];
-    public string[] reply_result_string = new string[3];
-    public string[] reply_reward_string = new string[3];
-    public int[] reward_id = new int[3];
+    public string[] reply_string = new string[Defines.MAX_MISSION_REPLY_COUNT];
+    public string[] reply_result_string = new string[Defines.MAX_MISSION_REPLY_COUNT];
+    public string[] reply_reward_string = new string[Defines.MAX_MISSION_REPLY_COUNT];
+    public int[] reward_id = new int[Defines.MAX_MISSION_REPLY_COUNT];
     public int category;
     public string character_name;
     public string character_image;
@@ -334,18 +334,18 @@ public class CAT_MISSION_DATA
     /// Sized 3 for context_string_1 to context_string_3, and context_count tells how many of them
     /// are used.
     /// </summary>
-    public string[] context = new string[3];
+    public string[] context = new string[Defines.MAX_CAT_MISSION_CONTEXT_COUNT];
     public int cat_id;
     public string hint_string;
     public int open_condition;
     public int reply_count;
-    public string[] reply_string = new string[3];
-    public string[] reply_result_string = new string[3];
-    public string[] reply_reward_string = new string[3];
+    public string[] reply_string = new string[Defines.MAX_CAT_MISSION_REPLY_COUNT];
+    public string[] reply_result_string = new string[Defines.MAX_CAT_MISSION_REPLY_COUNT];
+    public string[] reply_reward_string = new string[Defines.MAX_CAT_MISSION_REPLY_COUNT];
     /// <summary>
     /// Holds 1-based keys into the cat_mission_reward table, and 0 when the cell was empty.
     /// </summary>
-    public int[] reward_id = new int[3];
+    public int[] reward_id = new int[Defines.MAX_CAT_MISSION_REPLY_COUNT];
 }
 
 public class CAT_MISSION_REWARD_DATA

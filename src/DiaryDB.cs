@@ -50,7 +50,7 @@ public class DiaryDB : DataAccessor<DIARY_DATA, int, List<DIARY_DATA>>
             _db_data.bg = item["bg"];
             // Reads up to 8 teller columns. A page is a text cell that is not empty, and its icon
             // cell is kept with it, even when empty, so the two lists line up by number.
-            for (int j=0; j<8; j++)
+            for (int j=0; j<Defines.MAX_DIARY_CONTEXT_COUNT; j++)
             {
                 if (item["teller_context_"+(j+1)] != string.Empty)
                 {

@@ -193,7 +193,7 @@ public class GameConfigManager : Singleton<GameConfigManager>
             // If the setting is absent, tempValue stays 0. A configured value of 0 is treated the
             // same way as an absent one.
             SystemManager.Instance.GameSetting.TryGetValue("start_user_gold", out tempValue);
-            if (tempValue == 0) { tempValue = 0; }
+            if (tempValue == 0) { tempValue = Defines.START_USER_GOLD; }
             // The setting is an int and is cast to ulong. A negative configured value would wrap
             // to a very large amount.
             userinfodetail.gold = (ulong)tempValue;
@@ -210,13 +210,13 @@ public class GameConfigManager : Singleton<GameConfigManager>
 		{
             int tempValue = 0;
             SystemManager.Instance.GameSetting.TryGetValue("start_user_acceptgold", out tempValue);
-            if (tempValue == 0) { tempValue = 0; }
+            if (tempValue == 0) { tempValue = Defines.START_USER_ACCEPTGOLD; }
 			userinfodetail.acceptgold = (ulong)tempValue;
 			PlayerPrefs.SetString(userUID + USER_INFO_ACCEPTGOLD, Service.ACCOUNT.userInfoDetail.acceptgold.ToString());
 			
 			SystemManager.Instance.GameSetting.TryGetValue("start_user_acceptgold_cooltime", out tempValue);
 			// A setting of 0 cannot be used here. It falls back to 600.
-			if (tempValue == 0) { tempValue = 600; }
+			if (tempValue == 0) { tempValue = Defines.START_USER_ACCEPTGOLD_COOLTIME; }
 			userinfodetail.acceptgold_cooltime = tempValue;
 			PlayerPrefs.SetString(userUID + USER_INFO_ACCEPTGOLD_COOLTIME, Service.ACCOUNT.userInfoDetail.acceptgold_cooltime.ToString());
 		}
@@ -261,11 +261,11 @@ public class GameConfigManager : Singleton<GameConfigManager>
             int tempValue = 0;
 			SystemManager.Instance.GameSetting.TryGetValue("start_user_currentjob", out tempValue);
 			// A current job of 0 cannot come from settings. It becomes 1.
-			if(tempValue == 0) { tempValue = 1; }
+			if(tempValue == 0) { tempValue = Defines.START_USER_JOB; }
 			userinfodetail.currentjob = tempValue;
 			
 			SystemManager.Instance.GameSetting.TryGetValue("start_user_selectjob_cooltime", out tempValue);
-			if(tempValue == 0) { tempValue = 0; }
+			if(tempValue == 0) { tempValue = Defines.START_USER_SELECT_JOB_COOTIME; }
 			userinfodetail.selectjob_cooltime = tempValue;
 			SetUserCurrentJobInfo();
 		}
@@ -278,11 +278,11 @@ public class GameConfigManager : Singleton<GameConfigManager>
         {
 			int tempValue = 0;
 			SystemManager.Instance.GameSetting.TryGetValue("start_user_job", out tempValue);
-			if(tempValue == 0) { tempValue = 1; }
+			if(tempValue == 0) { tempValue = Defines.START_USER_JOB; }
 			userinfodetail.job = tempValue;
 			
 			SystemManager.Instance.GameSetting.TryGetValue("start_user_joblevel", out tempValue);
-			if(tempValue == 0) { tempValue = 1; }
+			if(tempValue == 0) { tempValue = Defines.START_USER_JOB_LEVEL; }
 			userinfodetail.joblevel = tempValue;
 			SetUserJobInfo();
         }
@@ -296,11 +296,11 @@ public class GameConfigManager : Singleton<GameConfigManager>
 			int tempValue = 0;
 			SystemManager.Instance.GameSetting.TryGetValue("start_user_ptjob", out tempValue);
 			// A part-time job of 0 is a valid start value. Its level still falls back to 1.
-			if(tempValue == 0) { tempValue = 0; }
+			if(tempValue == 0) { tempValue = Defines.START_USER_PTJOB; }
 			userinfodetail.ptjob = tempValue;
 			
 			SystemManager.Instance.GameSetting.TryGetValue("start_user_ptjoblevel", out tempValue);
-			if(tempValue == 0) { tempValue = 1; }
+			if(tempValue == 0) { tempValue = Defines.START_USER_PTJOB_LEVEL; }
 			userinfodetail.ptjoblevel = tempValue;
 			SetUserPTJobInfo();
 		}
@@ -325,10 +325,10 @@ public class GameConfigManager : Singleton<GameConfigManager>
 					// saved list must already cover indices 0 to Count-1 in DB order.
 					CAT_DATA catdbdata = CatDB.GET_CAT_DBDATA(indexCat);				
 					ServiceData.CatInfo cat = new ServiceData.CatInfo(catdbdata.index,
-					                                                  false, 50, 
-					                                                  0, 600, 
-					         										  0, 600, 
-					         										  0, 0,
+					                                                  false, Defines.START_USER_CAT_LOVE, 
+					                                                  Defines.START_USER_CAT_PLAY, Defines.START_USER_CAT_LOVE_COOLTIME, 
+					         										  Defines.START_USER_CAT_COSTUME, Defines.START_USER_CATPLAY_COOLTIME, 
+					         										  Defines.START_USER_TOUCH_COUNT, Defines.START_USER_TOUCH_COOLTIME,
 					         										  null);
 					Service.ACCOUNT.userInfoDetail.cats.Add(cat);
 				}
@@ -435,7 +435,7 @@ public class GameConfigManager : Singleton<GameConfigManager>
 			int tempValue = 0;
 			SystemManager.Instance.GameSetting.TryGetValue("start_user_catcafe_cooltime", out tempValue);
 			// A setting of 0 cannot be used here. It falls back to 86400.
-			if(tempValue == 0) { tempValue = 86400; }
+			if(tempValue == 0) { tempValue = Defines.START_USER_CATCAFE_COOLTIME; }
 			userinfodetail.catcafe_cooltime = tempValue;
 			SetUserCatCafeInfo();
 		}

@@ -751,7 +751,7 @@ public class GameManager : MonoBehaviour
 
         if(temp == 0)
         {
-            temp = 10000;
+            temp = Defines.REBIRTH_DIA;
         }
 
         ulong rebirthdia = (ulong)temp;
@@ -761,7 +761,7 @@ public class GameManager : MonoBehaviour
 
         if (temp == 0)
         {
-            temp = 1000000000;
+            temp = Defines.REBIRTH_GOLD;
         }
 
         ulong rebirthgold = (ulong)temp;

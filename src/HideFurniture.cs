@@ -75,7 +75,7 @@ public class HideFurniture : MonoBehaviour
 			{
 				// Upper bound is exclusive, so 3 to 15 taps are needed before the reward; it is
 				// rolled again each time the cat hides.
-				_catHideTouchCount = Random.Range(3, 16);
+				_catHideTouchCount = Random.Range(Defines.MIN_HIDE_CAT_TOUCH_COUNT, Defines.MAX_HIDE_CAT_TOUCH_COUNT);
 
 				CAT_DATA catDB = CatDB.GET_CAT_DBDATA(Service.ACCOUNT.GetHideCatIDByFurnitureID(_furnitureID));
 				// Tail and head sprites are set before the Hide trigger so the animation shows the

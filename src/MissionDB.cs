@@ -49,7 +49,7 @@ public class MissionDB : DataAccessor<MISSION_DATA, int, List<MISSION_DATA>>
             
             // All three reply slots are always read, whatever reply_count says, so every row needs
             // all 12 reply columns.
-            for (int j=0; j<3; j++)
+            for (int j=0; j<Defines.MAX_MISSION_REPLY_COUNT; j++)
             {
                 // Writes into fixed slots, so the reply arrays must hold at least 3 entries.
                 _db_data.reply_string[j] = item["reply_string_"+(j+1)];

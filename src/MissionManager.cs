@@ -85,7 +85,7 @@ public class MissionManager : MonoBehaviour {
 
 		// The table holds exactly five condition slots per entry; type and value must have at
 		// least five elements.
-		for (int i = 0; i < 5; i++) {
+		for (int i = 0; i < Defines.MAX_MISSION_OPEN_CONDITION_COUNT; i++) {
 			switch (conditionData.type[i]) {
 			case EMisstionOpenConditionType.GOLD:
 				if (RestrictionSupport.IsEnoughResource (ECostType.GOLD, (ulong)conditionData.value[i]) == false)
@@ -140,7 +140,7 @@ public class MissionManager : MonoBehaviour {
 		CAT_MISSION_DATA missionData = CatMissionDB.GET_CAT_MISSION_DBDATA (missionID);
 		MISSION_OPEN_CONDITION_DATA conditionData = MissionOpenConditionDB.GET_MISSION_OPEN_CONDITION_DBDATA (missionData.open_condition);
 		
-		for (int i = 0; i < 5; i++) {
+		for (int i = 0; i < Defines.MAX_MISSION_OPEN_CONDITION_COUNT; i++) {
 			switch (conditionData.type[i]) {
 			case EMisstionOpenConditionType.GOLD:
 				if (RestrictionSupport.IsEnoughResource (ECostType.GOLD, (ulong)conditionData.value[i]) == false)
@@ -203,11 +203,11 @@ public class MissionManager : MonoBehaviour {
 			case EMisstionOpenConditionType.JOB_LEVEL_MAX:
 				// A level of 10 is treated as max for both jobs and part-time jobs; 5 is the
 				// midpoint check.
-				if(Service.ACCOUNT.GetJobLevel(conditionData.value[i]) < 10)
+				if(Service.ACCOUNT.GetJobLevel(conditionData.value[i]) < Defines.MAX_JOB_LEVEL)
 					return false;
 				break;
 			case EMisstionOpenConditionType.PTJOB_LEVEL_MAX:
-				if(Service.ACCOUNT.GetPTJobLevel(conditionData.value[i]) < 10)
+				if(Service.ACCOUNT.GetPTJobLevel(conditionData.value[i]) < Defines.MAX_PTJOB_LEVEL)
 					return false;
 				break;
 			case EMisstionOpenConditionType.CAT_LOVE_MAX:
@@ -244,7 +244,7 @@ public class MissionManager : MonoBehaviour {
 		DIARY_DATA diaryData = DiaryDB.GET_DIARY_DBDATA (missionID);
 		MISSION_OPEN_CONDITION_DATA conditionData = MissionOpenConditionDB.GET_MISSION_OPEN_CONDITION_DBDATA (diaryData.open_condition);
 		
-		for (int i = 0; i < 5; i++) {
+		for (int i = 0; i < Defines.MAX_MISSION_OPEN_CONDITION_COUNT; i++) {
 			switch (conditionData.type[i]) {
 			case EMisstionOpenConditionType.GOLD:
 				if (RestrictionSupport.IsEnoughResource (ECostType.GOLD, (ulong)conditionData.value[i]) == false)

@@ -46,7 +46,7 @@ public class MissionOpenConditionDB : DataAccessor<MISSION_OPEN_CONDITION_DATA, 
 
             // Always adds 5 pairs, so type and value stay the same length and line up by slot; all
             // 10 columns must exist.
-            for (int j=0; j<5; j++)
+            for (int j=0; j<Defines.MAX_MISSION_OPEN_CONDITION_COUNT; j++)
             {
                 _db_data.type.Add(Enums.GetMissionOpenConditionType(item["type_"+(j+1)]));
                 _db_data.value.Add(GetInt(item["value_"+(j+1)]));

@@ -41,7 +41,7 @@ public class MissionPopup : PopupBase
     public GameObject	_btnConfirm;
     public Text			_btnRewardText;
     public Text			_btnConfirmText;
-    public MissionButton[] _btnMission = new MissionButton[3];
+    public MissionButton[] _btnMission = new MissionButton[Defines.MAX_MISSION_REPLY_COUNT];
 
 	// Use this for initialization
 	void Start () 
@@ -87,7 +87,7 @@ public class MissionPopup : PopupBase
         _nameText.text = data.character_name;
         _questionText.text = data.context;
 
-        for(int i = 0; i < 3; ++i)
+        for(int i = 0; i < Defines.MAX_MISSION_REPLY_COUNT; ++i)
         {
             if(i < data.reply_count)
                 _btnMission[i].SetButton(i, true, data.reply_string[i]);

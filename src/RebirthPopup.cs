@@ -28,13 +28,13 @@ public class RebirthPopup : PopupBase
         SystemManager.Instance.GameSetting.TryGetValue("rebirth_dia", out requireDia);
         if( requireDia == 0 )
         {
-            requireDia = 10000;
+            requireDia = Defines.REBIRTH_DIA;
         }
 
         SystemManager.Instance.GameSetting.TryGetValue("rebirth_gold", out requireGold);
         if (requireGold == 0)
         {
-            requireGold = 1000000000;
+            requireGold = Defines.REBIRTH_GOLD;
         }
 
         _infoContext.text = string.Format(TextManager.Instance.GetUIString("desc_rebirthinfo"), TextSupport.ToCommaString((ulong)requireGold), TextSupport.ToCommaString((ulong)requireDia));

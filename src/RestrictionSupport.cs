@@ -56,7 +56,7 @@ public static class RestrictionSupport
 		if(Service.ACCOUNT.GetLatestJobID() < jobID)
 		{
 			JOB_DATA	latestJobData = JobDB.GET_JOB_DBDATA(jobID-1);
-			if((Service.ACCOUNT.IsLatestJobID(latestJobData.index) == true) && (Service.ACCOUNT.GetLatestJobLevel() >= 10))
+			if((Service.ACCOUNT.IsLatestJobID(latestJobData.index) == true) && (Service.ACCOUNT.GetLatestJobLevel() >= Defines.MAX_JOB_LEVEL))
 			{
 				isUpgrade = false;
 				JOB_DATA	data = JobDB.GET_JOB_DBDATA(jobID);
@@ -92,7 +92,7 @@ public static class RestrictionSupport
 			if(Service.ACCOUNT.GetCurrentPTJobID() > InvalidDefine.InvalidDBIndex())
 			{
 				PART_TIME_JOB_DATA	latestPTJobData = PartTimeJobDB.GET_PTJOB_DBDATA(ptjobID-1);
-				if((Service.ACCOUNT.IsCurrentPTJob(latestPTJobData.index) == true) && (Service.ACCOUNT.GetCurrentPTJobLevel() >= 10))
+				if((Service.ACCOUNT.IsCurrentPTJob(latestPTJobData.index) == true) && (Service.ACCOUNT.GetCurrentPTJobLevel() >= Defines.MAX_PTJOB_LEVEL))
 				{
 					isUpgrade = false;
 					PART_TIME_JOB_DATA	data = PartTimeJobDB.GET_PTJOB_DBDATA(ptjobID);

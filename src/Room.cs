@@ -19,11 +19,11 @@ public class Room : MonoBehaviour
     public GameObject   _catObj;
 
     /// <summary>
-    /// Sizes must match the loops: CreateCat uses 19 directly, and furniture IDs map to slot ID -
-    /// 1.
+    /// Sizes must match the loops: CreateCat walks Defines.MAX_CAT_COUNT slots, and furniture IDs
+    /// map to slot ID - 1.
     /// </summary>
-    public GameObject[]     _catPosition = new GameObject[19];
-    public GameObject[]     _furnitures = new GameObject[20];
+    public GameObject[]     _catPosition = new GameObject[Defines.MAX_CAT_COUNT];
+    public GameObject[]     _furnitures = new GameObject[Defines.MAX_FURNITURE_COUNT];
     public GameObject[]     _hidefurnitures = new GameObject[6];
     
     public void BuildRoom(GameManager manager)
@@ -76,7 +76,7 @@ public class Room : MonoBehaviour
     
     private void CreateCat()
     {
-        for(int i = 0; i < 19; ++i)
+        for(int i = 0; i < Defines.MAX_CAT_COUNT; ++i)
         {
             foreach(Transform child in _catPosition[i].transform)
             {
@@ -88,7 +88,7 @@ public class Room : MonoBehaviour
         
         List<int> catPosIndex = new List<int>();
         // Free slot indices; each cat removes the one it takes, so no two cats share a slot.
-        for(int i = 0; i < 19; i++)
+        for(int i = 0; i < Defines.MAX_CAT_COUNT; i++)
         {
             catPosIndex.Add(i);
         }

@@ -134,7 +134,7 @@ public class ScrollItem_Common : MonoBehaviour
         if (Service.ACCOUNT.userInfoDetail.job == _DBID)
         {
           // 레벨업
-          if (Service.ACCOUNT.userInfoDetail.joblevel < 10)
+          if (Service.ACCOUNT.userInfoDetail.joblevel < Defines.MAX_JOB_LEVEL)
           {
             _normalObj.SetActive(true);
             _completeObj.SetActive(false);
@@ -232,7 +232,7 @@ public class ScrollItem_Common : MonoBehaviour
         if (Service.ACCOUNT.userInfoDetail.ptjob == _DBID)
         {
           // 레벨업
-          if (Service.ACCOUNT.userInfoDetail.ptjoblevel < 10)
+          if (Service.ACCOUNT.userInfoDetail.ptjoblevel < Defines.MAX_PTJOB_LEVEL)
           {
             _normalObj.SetActive(true);
             _completeObj.SetActive(false);
@@ -411,7 +411,7 @@ public class ScrollItem_Common : MonoBehaviour
           if (Service.ACCOUNT.userInfoDetail.job == _DBID)
           {
             // 레벨업
-            if (Service.ACCOUNT.userInfoDetail.joblevel < 10)
+            if (Service.ACCOUNT.userInfoDetail.joblevel < Defines.MAX_JOB_LEVEL)
             {
               _normalObj.SetActive(true);
               _completeObj.SetActive(false);
@@ -468,7 +468,7 @@ public class ScrollItem_Common : MonoBehaviour
           if (Service.ACCOUNT.userInfoDetail.ptjob == _DBID)
           {
             // 레벨업
-            if (Service.ACCOUNT.userInfoDetail.ptjoblevel < 10)
+            if (Service.ACCOUNT.userInfoDetail.ptjoblevel < Defines.MAX_PTJOB_LEVEL)
             {
               _normalObj.SetActive(true);
               _completeObj.SetActive(false);

@@ -114,24 +114,24 @@ public static class ServiceData
         {
             user = new UserInfo();
             playtime = 0;
-            gold = 0;
-            acceptgold = 0;
-            // Cooldowns here look like counts of seconds: 600 is ten minutes and 86400 is one day.
-            acceptgold_cooltime = 600;
-            dia = 0;
+            gold = Defines.START_USER_GOLD;
+            acceptgold = Defines.START_USER_ACCEPTGOLD;
+            // Cooldowns are counts of seconds.
+            acceptgold_cooltime = Defines.START_USER_ACCEPTGOLD_COOLTIME;
+            dia = Defines.START_USER_DIA;
 
             prologue = false;
             tutorial = false;
-            ishome = false;
+            ishome = Defines.START_USER_ISHOME;
 
-            currentjob = 1;
-            selectjob_cooltime = 0;
-            job = 1;
-            joblevel = 1;
-            ptjob = 0;
-            ptjoblevel = 1;
+            currentjob = Defines.START_USER_JOB;
+            selectjob_cooltime = Defines.START_USER_SELECT_JOB_COOTIME;
+            job = Defines.START_USER_JOB;
+            joblevel = Defines.START_USER_JOB_LEVEL;
+            ptjob = Defines.START_USER_PTJOB;
+            ptjoblevel = Defines.START_USER_PTJOB_LEVEL;
 
-            catcafe_cooltime = 86400;
+            catcafe_cooltime = Defines.START_USER_CATCAFE_COOLTIME;
 
             furnitures = new List<FurnitureInfo>();
 
@@ -143,7 +143,7 @@ public static class ServiceData
             diaryInfo = new List<DiaryInfo>();
             buffInfo = new List<BuffInfo>();
 
-            catallplaycount = 0;
+            catallplaycount = Defines.START_USER_CAT_ALLPLAY_COUNT;
             tutoring = new List<bool>();
         }
 
@@ -151,25 +151,25 @@ public static class ServiceData
         {
             user.Clear();
             playtime = 0;
-            gold = 0;
-            acceptgold = 0;
-            acceptgold_cooltime = 600;
-            dia = 0;
+            gold = Defines.START_USER_GOLD;
+            acceptgold = Defines.START_USER_ACCEPTGOLD;
+            acceptgold_cooltime = Defines.START_USER_ACCEPTGOLD_COOLTIME;
+            dia = Defines.START_USER_DIA;
 
             prologue = false;
             tutorial = false;
-            ishome = false;
+            ishome = Defines.START_USER_ISHOME;
 
-            currentjob = 1;
-            selectjob_cooltime = 0;
-            job = 1;
-            joblevel = 1;
-            ptjob = 0;
-            ptjoblevel = 1;
+            currentjob = Defines.START_USER_JOB;
+            selectjob_cooltime = Defines.START_USER_SELECT_JOB_COOTIME;
+            job = Defines.START_USER_JOB;
+            joblevel = Defines.START_USER_JOB_LEVEL;
+            ptjob = Defines.START_USER_PTJOB;
+            ptjoblevel = Defines.START_USER_PTJOB_LEVEL;
 
-            catcafe_cooltime = 86400;
+            catcafe_cooltime = Defines.START_USER_CATCAFE_COOLTIME;
 
-            catallplaycount = 0;
+            catallplaycount = Defines.START_USER_CAT_ALLPLAY_COUNT;
 
             furnitures.Clear();
             cats.Clear();
@@ -190,16 +190,16 @@ public static class ServiceData
         /// </summary>
         public void Rebirth()
         {
-            ishome = false;
+            ishome = Defines.START_USER_ISHOME;
 
-            currentjob = 1;
-            selectjob_cooltime = 0;
-            job = 1;
-            joblevel = 1;
-            ptjob = 0;
-            ptjoblevel = 1;
+            currentjob = Defines.START_USER_JOB;
+            selectjob_cooltime = Defines.START_USER_SELECT_JOB_COOTIME;
+            job = Defines.START_USER_JOB;
+            joblevel = Defines.START_USER_JOB_LEVEL;
+            ptjob = Defines.START_USER_PTJOB;
+            ptjoblevel = Defines.START_USER_PTJOB_LEVEL;
 
-            catcafe_cooltime = 86400;
+            catcafe_cooltime = Defines.START_USER_CATCAFE_COOLTIME;
 
             InitCatList();
 
@@ -231,14 +231,16 @@ public static class ServiceData
             List<CAT_DATA> catList = CatDB.GET_CAT_DB();
             foreach (CAT_DATA catdata in catList)
             {
-                if (catdata.index == 1)
+                if (catdata.index == Defines.START_USER_CAT)
                 {
-                    ServiceData.CatInfo cat = new ServiceData.CatInfo(catdata.index, true, 50, 0, 600, 0, 600, 0, 0);
+                    ServiceData.CatInfo cat = new ServiceData.CatInfo(catdata.index, true, Defines.START_USER_CAT_LOVE, Defines.START_USER_CAT_PLAY, Defines.START_USER_CAT_LOVE_COOLTIME,
+                        Defines.START_USER_CAT_COSTUME, Defines.START_USER_CATPLAY_COOLTIME, Defines.START_USER_TOUCH_COUNT, Defines.START_USER_TOUCH_COOLTIME);
                     cats.Add(cat);
                 }
                 else
                 {
-                    ServiceData.CatInfo cat = new ServiceData.CatInfo(catdata.index, false, 50, 0, 600, 0, 600, 0, 0);
+                    ServiceData.CatInfo cat = new ServiceData.CatInfo(catdata.index, false, Defines.START_USER_CAT_LOVE, Defines.START_USER_CAT_PLAY, Defines.START_USER_CAT_LOVE_COOLTIME,
+                        Defines.START_USER_CAT_COSTUME, Defines.START_USER_CATPLAY_COOLTIME, Defines.START_USER_TOUCH_COUNT, Defines.START_USER_TOUCH_COOLTIME);
                     cats.Add(cat);
                 }
             }
@@ -390,7 +392,7 @@ public static class ServiceData
         public int costume_index;
         public List<CatCostumeInfo> costumes = new List<CatCostumeInfo>();
 
-        public bool[] toy = new bool[8];
+        public bool[] toy = new bool[Defines.MAX_CAT_TOY_COUNT];
 
         public int touch_count;
         public int touch_cooltime;
@@ -416,7 +418,7 @@ public static class ServiceData
             if (costumes_ != null) costumes = costumes_;
             else InitCatCostumeInfo();
 
-            for (int i = 0; i < 8; ++i)
+            for (int i = 0; i < Defines.MAX_CAT_TOY_COUNT; ++i)
             {
                 toy[i] = false;
             }   
@@ -452,7 +454,7 @@ public static class ServiceData
             CAT_COSTUME_DATA catcostumeData = CatCostumeDB.GET_CAT_COSTUME_DBDATA(this.costumes[0].costumid);
             // Good becomes the larger of the current value and the base costume's value, clamped
             // to 1..5. For example, a current 0 with a base of 7 gives 5.
-            this.good = Mathf.Clamp((this.good > catcostumeData.cat_good) ? this.good : catcostumeData.cat_good, 1, 5);
+            this.good = Mathf.Clamp((this.good > catcostumeData.cat_good) ? this.good : catcostumeData.cat_good, Defines.MIN_CAT_GOOD, Defines.MAX_CAT_GOOD);
         }
 
         public void InitDiaCoolTimeInfo()
@@ -545,13 +547,13 @@ public static class ServiceData
     {
         public int mid;
         public bool isClear;
-        public bool[] replys = new bool[3];
+        public bool[] replys = new bool[Defines.MAX_MISSION_REPLY_COUNT];
 
         public MissionInfo()
         {
             mid = 0;
             isClear = false;
-            for (int i = 0; i < 3; ++i)
+            for (int i = 0; i < Defines.MAX_MISSION_REPLY_COUNT; ++i)
             {
                 replys[i] = false;
             }
@@ -563,7 +565,7 @@ public static class ServiceData
             isClear = isClear_;
             if (replys_ == null)
             {
-                for (int i = 0; i < 3; ++i)
+                for (int i = 0; i < Defines.MAX_MISSION_REPLY_COUNT; ++i)
                 {
                     replys[i] = false;
                 }
@@ -653,13 +655,13 @@ public static class ServiceData
     {
         public int mid;
         public bool isClear;
-        public bool[] replys = new bool[3];
+        public bool[] replys = new bool[Defines.MAX_CAT_MISSION_REPLY_COUNT];
 
         public CatMissionInfo()
         {
             mid = 0;
             isClear = false;
-            for (int i = 0; i < 3; ++i)
+            for (int i = 0; i < Defines.MAX_CAT_MISSION_REPLY_COUNT; ++i)
             {
                 replys[i] = false;
             }
@@ -671,7 +673,7 @@ public static class ServiceData
             isClear = isClear_;
             if (replys_ == null)
             {
-                for (int i = 0; i < 3; ++i)
+                for (int i = 0; i < Defines.MAX_CAT_MISSION_REPLY_COUNT; ++i)
                 {
                     replys[i] = false;
                 }

@@ -82,7 +82,7 @@ public class SettingPopup : PopupBase
         _titleText.text = TextManager.Instance.GetUIString("title_setting");
         _descText.text = TextManager.Instance.GetUIString("desc_setting");
         _userID.text = string.Format(TextManager.Instance.GetUIString("text_userid"), Service.ACCOUNT.userInfoDetail.user.uid);
-        _clientVersion.text = string.Format(TextManager.Instance.GetUIString("text_version"), "0.0.1");
+        _clientVersion.text = string.Format(TextManager.Instance.GetUIString("text_version"), Defines.CLIENT_VERION);
         _btnFacebookText.text = TextManager.Instance.GetUIString("btn_facebook");
         _btnRankText.text = TextManager.Instance.GetUIString("btn_rank");
         _btnAchievementText.text = TextManager.Instance.GetUIString("btn_achievement");

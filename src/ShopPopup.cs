@@ -12,9 +12,9 @@ public class ShopPopup : PopupBase
     /// Array lengths must match the loop bounds in Update and SetPopUp (2 ads, 1 exchange, 4
     /// items), or those loops index past the end.
     /// </summary>
-    public AdvertisementUI[] _adUI = new AdvertisementUI[2];
-    public ExchangeUI[] _exUI = new ExchangeUI[1];
-	public ItemUI[] _itemUI = new ItemUI[4];
+    public AdvertisementUI[] _adUI = new AdvertisementUI[Defines.MAX_AD_UI_COUNT];
+    public ExchangeUI[] _exUI = new ExchangeUI[Defines.MAX_EXCHANGE_UI_COUNT];
+	public ItemUI[] _itemUI = new ItemUI[Defines.MAX_ITEM_UI_COUNT];
 
 	public Text _titleText;
 	public Text _descText;
@@ -61,12 +61,12 @@ public class ShopPopup : PopupBase
     /// </summary>
     void Update()
     {
-        for (int i = 0; i < 4; i++ )
+        for (int i = 0; i < Defines.MAX_ITEM_UI_COUNT; i++ )
         {
             _itemUI[i].Update();
         }
 
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < Defines.MAX_AD_UI_COUNT; i++)
         {
             _adUI[i].Update();
         }
@@ -93,15 +93,15 @@ public class ShopPopup : PopupBase
     /// </summary>
     public void SetPopUp()
     {
-        for( int i = 0 ; i < 2 ; i++ )
+        for( int i = 0 ; i < Defines.MAX_AD_UI_COUNT ; i++ )
         {
             _adUI[i].SetAD( this , AdDB.GET_AD_DBDATA(i + 1).index );
         }
-        for (int i = 0; i < 1; i++)
+        for (int i = 0; i < Defines.MAX_EXCHANGE_UI_COUNT; i++)
         {
 			_exUI[i].SetExchange( this , ExchangeDB.GET_EXCHANGE_DBDATA(i + 1).index );
         }
-        for( int i = 0 ; i < 4 ; i++ )
+        for( int i = 0 ; i < Defines.MAX_ITEM_UI_COUNT ; i++ )
         {
 			_itemUI[i].SetItem( this , ItemShopDB.GET_ITEM_SHOP_DBDATA(i + 1).index );
         }

@@ -220,7 +220,7 @@ public class SystemManager : MonoBehaviour {
 	public bool IsDataLoaded
 	{
 		get {
-			return DataManager.Instance.Progress == 100 ? true : false ;
+			return DataManager.Instance.Progress == Defines.MAX_PERCENT ? true : false ;
 		}
 	}
 

@@ -32,25 +32,25 @@ public class TutorialPopup : PopupBase
     public Text _btnForceCloseConfirm;
     public Text _btnForceCloseCancel;
 
-    public GameObject[] _tutorial_obj_1 = new GameObject[2];
-    public GameObject[] _tutorial_obj_2 = new GameObject[3];
-    public GameObject[] _tutorial_obj_3 = new GameObject[3];
-    public GameObject[] _tutorial_obj_4 = new GameObject[6];
-    public GameObject[] _tutorial_obj_5 = new GameObject[4];
-    public GameObject[] _tutorial_obj_6 = new GameObject[4];
-    public GameObject[] _tutorial_obj_7 = new GameObject[3];
-    public GameObject[] _tutorial_obj_8 = new GameObject[3];
-    public GameObject[] _tutorial_obj_9 = new GameObject[3];
+    public GameObject[] _tutorial_obj_1 = new GameObject[MAX_TUTORIAL_SUB_1_COUNT];
+    public GameObject[] _tutorial_obj_2 = new GameObject[MAX_TUTORIAL_SUB_2_COUNT];
+    public GameObject[] _tutorial_obj_3 = new GameObject[MAX_TUTORIAL_SUB_3_COUNT];
+    public GameObject[] _tutorial_obj_4 = new GameObject[MAX_TUTORIAL_SUB_4_COUNT];
+    public GameObject[] _tutorial_obj_5 = new GameObject[MAX_TUTORIAL_SUB_5_COUNT];
+    public GameObject[] _tutorial_obj_6 = new GameObject[MAX_TUTORIAL_SUB_6_COUNT];
+    public GameObject[] _tutorial_obj_7 = new GameObject[MAX_TUTORIAL_SUB_7_COUNT];
+    public GameObject[] _tutorial_obj_8 = new GameObject[MAX_TUTORIAL_SUB_8_COUNT];
+    public GameObject[] _tutorial_obj_9 = new GameObject[MAX_TUTORIAL_SUB_9_COUNT];
 
-    public Text[] _tutorial_text_1 = new Text[2];
-    public Text[] _tutorial_text_2 = new Text[3];
-    public Text[] _tutorial_text_3 = new Text[3];
-    public Text[] _tutorial_text_4 = new Text[6];
-    public Text[] _tutorial_text_5 = new Text[4];
-    public Text[] _tutorial_text_6 = new Text[4];
-    public Text[] _tutorial_text_7 = new Text[3];
-    public Text[] _tutorial_text_8 = new Text[3];
-    public Text[] _tutorial_text_9 = new Text[3];
+    public Text[] _tutorial_text_1 = new Text[MAX_TUTORIAL_SUB_1_COUNT];
+    public Text[] _tutorial_text_2 = new Text[MAX_TUTORIAL_SUB_2_COUNT];
+    public Text[] _tutorial_text_3 = new Text[MAX_TUTORIAL_SUB_3_COUNT];
+    public Text[] _tutorial_text_4 = new Text[MAX_TUTORIAL_SUB_4_COUNT];
+    public Text[] _tutorial_text_5 = new Text[MAX_TUTORIAL_SUB_5_COUNT];
+    public Text[] _tutorial_text_6 = new Text[MAX_TUTORIAL_SUB_6_COUNT];
+    public Text[] _tutorial_text_7 = new Text[MAX_TUTORIAL_SUB_7_COUNT];
+    public Text[] _tutorial_text_8 = new Text[MAX_TUTORIAL_SUB_8_COUNT];
+    public Text[] _tutorial_text_9 = new Text[MAX_TUTORIAL_SUB_9_COUNT];
 
     int _requestHandle = InvalidDefine.InvalidHTTPRequestHandle();
     void Start()
@@ -87,47 +87,47 @@ public class TutorialPopup : PopupBase
 
     void ClearTutorial()
     {
-        for (int i = 0; i < 2; i++ )
+        for (int i = 0; i < MAX_TUTORIAL_SUB_1_COUNT; i++ )
         {
             _tutorial_obj_1[i].SetActive(false);
         }
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MAX_TUTORIAL_SUB_2_COUNT; i++)
         {
             _tutorial_obj_2[i].SetActive(false);
         }
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MAX_TUTORIAL_SUB_3_COUNT; i++)
         {
             _tutorial_obj_3[i].SetActive(false);
         }
 
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < MAX_TUTORIAL_SUB_4_COUNT; i++)
         {
             _tutorial_obj_4[i].SetActive(false);
         }
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < MAX_TUTORIAL_SUB_5_COUNT; i++)
         {
             _tutorial_obj_5[i].SetActive(false);
         }
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < MAX_TUTORIAL_SUB_6_COUNT; i++)
         {
             _tutorial_obj_6[i].SetActive(false);
         }
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MAX_TUTORIAL_SUB_7_COUNT; i++)
         {
             _tutorial_obj_7[i].SetActive(false);
         }
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MAX_TUTORIAL_SUB_8_COUNT; i++)
         {
             _tutorial_obj_8[i].SetActive(false);
         }
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MAX_TUTORIAL_SUB_9_COUNT; i++)
         {
             _tutorial_obj_9[i].SetActive(false);
         }
