@@ -34,11 +34,11 @@ public class AchievementDB : DataAccessor<ACHIEVEMENT_DATA, int, List<ACHIEVEMEN
             Dictionary<string, string> keyValueSet = dataTable.keyValueSet[i];
 
             ACHIEVEMENT_DATA data = new ACHIEVEMENT_DATA();
-            data.index = DataAccessor<ACHIEVEMENT_DATA,int, List<ACHIEVEMENT_DATA>>.GetInt(keyValueSet["index"]);
+            data.index = GetInt(keyValueSet["index"]);
             data.name = keyValueSet["name_string"];
             // Every column read by key throws KeyNotFoundException if the table lacks it.
             data.type = Enums.GetAchievementType(keyValueSet["type"]);
-            data.clear_count = DataAccessor<ACHIEVEMENT_DATA,int, List<ACHIEVEMENT_DATA>>.GetUlong(keyValueSet["clear_count"]);
+            data.clear_count = GetUlong(keyValueSet["clear_count"]);
             data.gid = keyValueSet["google_id"];
 
             Print(data);

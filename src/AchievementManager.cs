@@ -108,9 +108,9 @@ public class AchievementManager : MonoBehaviour
     //고양이구매
     private void ProgressAchievementBuyCat(ulong count)
     {
-        // The table and the account info are looked up again on each call; a null table from the
-        // cast would throw in the foreach.
-        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB() as List<ACHIEVEMENT_DATA>;
+        // The table and the account info are looked up again on each call; a null table would
+        // throw in the foreach.
+        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB();
 
         foreach (var item in _container)
         {
@@ -137,7 +137,7 @@ public class AchievementManager : MonoBehaviour
     //집구매
     private void ProgressAchievementBuyHouse(ulong count)
     {
-        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB() as List<ACHIEVEMENT_DATA>;
+        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB();
 
         foreach (var item in _container)
         {
@@ -162,7 +162,7 @@ public class AchievementManager : MonoBehaviour
     //직업구매
     private void ProgressAchievementBuyJob(ulong count)
     {
-        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB() as List<ACHIEVEMENT_DATA>;
+        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB();
 
         foreach (var item in _container)
         {
@@ -187,7 +187,7 @@ public class AchievementManager : MonoBehaviour
     //알바최고 레벨업
     private void ProgressAchievementUpgradePTJob(ulong count)
     {
-        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB() as List<ACHIEVEMENT_DATA>;
+        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB();
 
         foreach (var item in _container)
         {
@@ -215,7 +215,7 @@ public class AchievementManager : MonoBehaviour
     //고양이 의상 구매수
     private void ProgressAchievementBuyCostumeCount(ulong count)
     {
-        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB() as List<ACHIEVEMENT_DATA>;
+        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB();
 
         foreach (var item in _container)
         {
@@ -244,7 +244,7 @@ public class AchievementManager : MonoBehaviour
     //쓰다듬기
     private void ProgressAchievementPlayCatCount(ulong count)
     {
-        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB() as List<ACHIEVEMENT_DATA>;
+        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB();
 
         foreach (var item in _container)
         {
@@ -271,7 +271,7 @@ public class AchievementManager : MonoBehaviour
     //고양이 키워서 골드 획득
     private void ProgressAchievementGainGoldCount(ulong count)
     {
-        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB() as List<ACHIEVEMENT_DATA>;
+        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB();
 
         foreach (var item in _container)
         {
@@ -299,7 +299,7 @@ public class AchievementManager : MonoBehaviour
     //광폭화달성수
     private void ProgressAchievementAngryModeCount(ulong count)
     {
-        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB() as List<ACHIEVEMENT_DATA>;
+        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB();
 
         foreach (var item in _container)
         {
@@ -330,7 +330,7 @@ public class AchievementManager : MonoBehaviour
         // every row is already cleared.
         Service.ACCOUNT.AddPlayTime(count);
 
-        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB() as List<ACHIEVEMENT_DATA>;
+        List<ACHIEVEMENT_DATA> _container = AchievementDB.GET_ACHIEVEMENT_DB();
 
         foreach (var item in _container)
         {

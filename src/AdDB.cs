@@ -33,13 +33,13 @@ public class AdDB : DataAccessor<AD_DATA, int, List<AD_DATA>>
             Dictionary<string, string> keyValueSet = dataTable.keyValueSet[i];
 
             AD_DATA data = new AD_DATA();
-            data.index = DataAccessor<AD_DATA, int, List<AD_DATA>>.GetInt(keyValueSet["index"]);
+            data.index = GetInt(keyValueSet["index"]);
             data.name = keyValueSet["name_string"];
             data.desc = keyValueSet["desc"];
             data.ad_type = Enums.GetADType(keyValueSet["ad_type"]);
             data.reward_type = Enums.GetADRewardType(keyValueSet["reward_type"]);
             // reward_value is read as int, unlike the ulong costs in other tables.
-            data.reward_value = DataAccessor<AD_DATA, int, List<AD_DATA>>.GetInt(keyValueSet["reward_value"]);
+            data.reward_value = GetInt(keyValueSet["reward_value"]);
             data.icon = keyValueSet["icon"];
            
             Print(data);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
-using System;
 
 /// <summary>
 /// Ad networks selectable by ShowAD and ShowVideoAD; NONE matches no case and does nothing.
@@ -75,13 +74,13 @@ public class AdManager : MonoBehaviour
     public void Init()
     {
         // Each network is given its own result callback; all of them end in OnVideoADFinished.
-        _unityAD.Init(new Action<ShowResult>(OnUnityADShowResultCallback));
-        _admobAD.Init(new AdMobAD.onAdmobVideoDelegate(OnADMobShowResultCallback));
-        _adColonyAD.Init(new AdColony.VideoFinishedDelegate(OnADColonyVideoADResultCallback));
+        _unityAD.Init(OnUnityADShowResultCallback);
+        _admobAD.Init(OnADMobShowResultCallback);
+        _adColonyAD.Init(OnADColonyVideoADResultCallback);
         // TnkAD.Init reads the account uid and calls AdManager.Instance, so the account must be
         // loaded first.
         _tnkAD.Init();
-        _vungleAD.Init(new VungleAD.onVungleDelegate(OnVungleShowResultCallback));
+        _vungleAD.Init(OnVungleShowResultCallback);
 
         Debug.Log(_tag + "initialize");
         _isInitialized = true;

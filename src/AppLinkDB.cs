@@ -32,7 +32,7 @@ public class AppLinkDB : DataAccessor<APPLINK_DATA, int, List<APPLINK_DATA>>
             Dictionary<string, string> keyValueSet = dataTable.keyValueSet[i];
 
             APPLINK_DATA data = new APPLINK_DATA();
-            data.index = DataAccessor<APPLINK_DATA, int, List<APPLINK_DATA>>.GetInt(keyValueSet["index"]);
+            data.index = GetInt(keyValueSet["index"]);
             data.name = keyValueSet["name"];
             // Per-platform link strings are stored as read, with no check.
             data.ios = keyValueSet["ios"];

@@ -32,11 +32,11 @@ public class BuffDB : DataAccessor<BUFF_DATA, int, List<BUFF_DATA>>
             Dictionary<string, string> keyValueSet = dataTable.keyValueSet[i];
 
             BUFF_DATA data = new BUFF_DATA();
-            data.index = DataAccessor<BUFF_DATA,int, List<BUFF_DATA>>.GetInt(keyValueSet["index"]);
+            data.index = GetInt(keyValueSet["index"]);
             data.type = Enums.GetBuffType(keyValueSet["type"]);
             // The column names carry their units: time in seconds and value as a percentage.
-            data.time = DataAccessor<BUFF_DATA, int, List<BUFF_DATA>>.GetInt(keyValueSet["time(s)"]);
-            data.value = DataAccessor<BUFF_DATA, int, List<BUFF_DATA>>.GetInt(keyValueSet["value(%)"]);
+            data.time = GetInt(keyValueSet["time(s)"]);
+            data.value = GetInt(keyValueSet["value(%)"]);
            
             Print(data);
 

@@ -35,21 +35,21 @@ public class CatCafeDB : DataAccessor<CATCAFE_DATA, int, List<CATCAFE_DATA>> {
             Dictionary<string, string> keyValueSet = dataTable.keyValueSet[i];
 
             CATCAFE_DATA data = new CATCAFE_DATA();
-            data.index = DataAccessor<CATCAFE_DATA, int, List<CATCAFE_DATA>>.GetInt(keyValueSet["index"]);         
+            data.index = GetInt(keyValueSet["index"]);         
             data.name = keyValueSet["name_string"];
             // The reward type is parsed with the same cost-type enum as the cost.
             data.cost_type = Enums.GetCostType(keyValueSet["cost_type"]); 
-            data.cost_value = DataAccessor<CATCAFE_DATA, int, List<CATCAFE_DATA>>.GetUlong(keyValueSet["cost_value"]);
+            data.cost_value = GetUlong(keyValueSet["cost_value"]);
             data.success_reward_type = Enums.GetCostType(keyValueSet["success_reward_type"]); 
-            data.success_reward_value = DataAccessor<CATCAFE_DATA, int, List<CATCAFE_DATA>>.GetUlong(keyValueSet["success_reward_value"]);
-            data.success_love = DataAccessor<CATCAFE_DATA, int, List<CATCAFE_DATA>>.GetInt(keyValueSet["success_love"]);
-            data.fail_love = DataAccessor<CATCAFE_DATA, int, List<CATCAFE_DATA>>.GetInt(keyValueSet["fail_love"]);
-            data.limit_cat_count = DataAccessor<CATCAFE_DATA, int, List<CATCAFE_DATA>>.GetInt(keyValueSet["limit_cat_count"]);
+            data.success_reward_value = GetUlong(keyValueSet["success_reward_value"]);
+            data.success_love = GetInt(keyValueSet["success_love"]);
+            data.fail_love = GetInt(keyValueSet["fail_love"]);
+            data.limit_cat_count = GetInt(keyValueSet["limit_cat_count"]);
             // Reads percentage_1 through percentage_5 into slots 0 to 4; percentage must be
             // created with at least 5 slots, and each column must exist.
             for (int j = 0; j < Defines.MAX_CATCAFE_PERCENTAGE_COUNT; j++)//5단계 까지
             {
-                data.percentage[j] = DataAccessor<CATCAFE_DATA, int, List<CATCAFE_DATA>>.GetFloat(keyValueSet["percentage_" + (j + 1).ToString()]);
+                data.percentage[j] = GetFloat(keyValueSet["percentage_" + (j + 1).ToString()]);
             }
             Print(data);
 

@@ -93,7 +93,7 @@ public class CatCafeButton
                 // rand is 0 to 99; success when _percent > rand, so 60 means a 60 in 100 chance
                 // and 100 or more always succeeds.
                 int rand = UnityEngine.Random.Range(0, 100);
-                bool success = _percent > (float)rand;
+                bool success = _percent > rand;
                 if (_popup)
                 {
                     _popup.SetResult(success, _catcafeID);

@@ -417,7 +417,7 @@ public class CatModel : MonoBehaviour
 		// about 30% of the time and gems otherwise.
 		if(Random.Range(0, 100) < data.touch_gold_percent)
 		{
-			GameObject	touchObj = Instantiate(_touchObj) as GameObject;
+			GameObject	touchObj = Instantiate(_touchObj);
 			TouchTouch	touchTouch = touchObj.GetComponent<TouchTouch>();
 			// Integer Random.Range excludes the max, so min 10 and max 20 pays 10 to 19 gold.
 			ulong	value = (ulong)Random.Range((int)data.touch_gold_value_min, (int)data.touch_gold_value_max);
@@ -427,7 +427,7 @@ public class CatModel : MonoBehaviour
 		}
 		else
 		{
-			GameObject	touchObj = Instantiate(_touchObj) as GameObject;
+			GameObject	touchObj = Instantiate(_touchObj);
 			TouchTouch	touchTouch = touchObj.GetComponent<TouchTouch>();
 			touchTouch.SetTouchTouch(_touchPos, ECostType.DIA, data.touch_dia_value);
 			Service.ACCOUNT.CatTouch(_catID);

@@ -182,7 +182,7 @@ public class CatPopup : PopupBase
             Destroy(child.gameObject);
         }
 
-        GameObject obj = (GameObject)Instantiate(_catObj);
+        GameObject obj = Instantiate(_catObj);
         _catModel = obj.GetComponent<CatModel>();
         _catModel.CreateCat(_manager, _catPos, _catid);
 
@@ -363,7 +363,7 @@ public class CatPopup : PopupBase
         {
             if (value.cat_id != _catid)
                 continue;
-            GameObject obj = (GameObject)Instantiate(_accItemObj);
+            GameObject obj = Instantiate(_accItemObj);
             ScrollItem_Costume item = obj.GetComponent<ScrollItem_Costume>();
             item.SetCostumItem(this, _accScroll, value.index);
         }
@@ -378,7 +378,7 @@ public class CatPopup : PopupBase
         // The toy scroll always lists eight slots by index, whatever the cat owns.
         for (int i = 0; i < Defines.MAX_CAT_TOY_COUNT; i++)
         {
-            GameObject obj = (GameObject)Instantiate(_accItemObj);
+            GameObject obj = Instantiate(_accItemObj);
             ScrollItem_Costume item = obj.GetComponent<ScrollItem_Costume>();
             item.SetToyItem(this, _toyScroll, _catid, i);
         }
@@ -464,7 +464,7 @@ public class CatPopup : PopupBase
             _catModel.PlayAnimaition(ECatAction.HAPPY, false, Service.ACCOUNT.GetCatInfo(_catid).touch_count % 10 == 0);
             if (Random.Range(0, 100) < dbdata.touch_gold_percent)
             {
-                GameObject obj = (GameObject)Instantiate(_touchObj);
+                GameObject obj = Instantiate(_touchObj);
                 TouchTouch touch = obj.GetComponent<TouchTouch>();
 
                 // Random.Range with ints excludes the maximum, so the gold reward is from min up
@@ -476,7 +476,7 @@ public class CatPopup : PopupBase
             }
             else
             {
-                GameObject obj = (GameObject)Instantiate(_touchObj);
+                GameObject obj = Instantiate(_touchObj);
                 TouchTouch touch = obj.GetComponent<TouchTouch>();
                 touch.SetTouchTouch(_touchPos, ECostType.DIA, dbdata.touch_dia_value);
                 Service.ACCOUNT.CatTouch(_catid);

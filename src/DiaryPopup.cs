@@ -68,7 +68,7 @@ public class DiaryPopup : PopupBase
         // An invalid cat id means this diary has no cat on screen.
         if (dbdata.cat_id != InvalidDefine.InvalidDBIndex())
         {
-            GameObject obj = (GameObject)Instantiate(_catObj);
+            GameObject obj = Instantiate(_catObj);
             CatModel catModel = obj.GetComponent<CatModel>();
             catModel.CreateCat(null, _catPos, dbdata.cat_id);
         }

@@ -100,7 +100,7 @@ public class Furniture : MonoBehaviour
 		FURNITURE_DATA furnitureDB = FurnitureDB.GET_FURNITURE_DBDATA(_furnitureID);
 		if (furnitureDB.touchable == true)
 		{
-			GameObject touchInstant = (GameObject)GameObject.Instantiate(_touchObj);
+			GameObject touchInstant = GameObject.Instantiate(_touchObj);
 			TouchTouch touhcTouch = touchInstant.GetComponent<TouchTouch>();
 
 			// Random.Range on floats can return the max itself, and the cast truncates, so with

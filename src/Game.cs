@@ -44,7 +44,7 @@ public class Game : IService, MessageManager.IMessageObserver {
 			}
 			return;
 		} else if (httpResponseData.networkNoti == Network.ENetworkNoti.HTTPData) {
-			switch((HTTPProtocol.EHTTPProtocol)httpResponseData.requestData.protocol){
+			switch(httpResponseData.requestData.protocol){
 			case HTTPProtocol.EHTTPProtocol.ServerMaintenanceCheck:
 				return;
 			default:

@@ -255,7 +255,7 @@ public class GameManager : MonoBehaviour
                 continue;
             }
 
-            GameObject go = Instantiate(_catLoveObj) as GameObject;
+            GameObject go = Instantiate(_catLoveObj);
             ScrollItem_LowLoveCat item = go.GetComponent<ScrollItem_LowLoveCat>();
             item.SetCatIcon(this,_catLoveList, Service.ACCOUNT.userInfoDetail.cats[i].id);
         }
@@ -297,7 +297,7 @@ public class GameManager : MonoBehaviour
                 continue;
             }
 
-            GameObject go = Instantiate(_catLoveObj) as GameObject;
+            GameObject go = Instantiate(_catLoveObj);
             ScrollItem_LowLoveCat item = go.GetComponent<ScrollItem_LowLoveCat>();
             item.SetCatIcon(this,_catLoveList, Service.ACCOUNT.userInfoDetail.cats[i].id);
         }
@@ -435,7 +435,7 @@ public class GameManager : MonoBehaviour
 
         foreach (CAT_DATA db in CatDB.GET_CAT_DB())
         {
-            GameObject obj = Instantiate(_commonItemObj) as GameObject;
+            GameObject obj = Instantiate(_commonItemObj);
             ScrollItem_Common item = obj.GetComponent<ScrollItem_Common>();
             item.SetCatItem(this, _petshopScroll, db.index);
         }
@@ -468,7 +468,7 @@ public class GameManager : MonoBehaviour
                 continue;
             }
 
-            GameObject obj = Instantiate(_commonItemObj) as GameObject;
+            GameObject obj = Instantiate(_commonItemObj);
             ScrollItem_Common item = obj.GetComponent<ScrollItem_Common>();
             item.SetFurnitureItem(this, _houseScroll, db.index);
         }
@@ -492,13 +492,13 @@ public class GameManager : MonoBehaviour
 
         foreach (JOB_DATA db in JobDB.GET_JOB_DB())
         {
-            GameObject obj = Instantiate(_commonItemObj) as GameObject;
+            GameObject obj = Instantiate(_commonItemObj);
             ScrollItem_Common item = obj.GetComponent<ScrollItem_Common>();
             item.SetJobItem(this, _jobScroll, db.index);
         }
 
         // One extra item with InvalidDBIndex() is appended after all DB rows.
-        GameObject temp_obj = Instantiate(_commonItemObj) as GameObject;
+        GameObject temp_obj = Instantiate(_commonItemObj);
         ScrollItem_Common temp_item = temp_obj.GetComponent<ScrollItem_Common>();
         temp_item.SetJobItem(this, _jobScroll, InvalidDefine.InvalidDBIndex());
     }
@@ -521,13 +521,13 @@ public class GameManager : MonoBehaviour
 
         foreach (PART_TIME_JOB_DATA db in PartTimeJobDB.GET_PTJOB_DB())
         {
-            GameObject obj = Instantiate(_commonItemObj) as GameObject;
+            GameObject obj = Instantiate(_commonItemObj);
             ScrollItem_Common item = obj.GetComponent<ScrollItem_Common>();
             item.SetPTJobItem(this, _ptjobScroll, db.index);
         }
 
         // As with jobs, one extra item with InvalidDBIndex() follows the DB rows.
-        GameObject temp_obj = Instantiate(_commonItemObj) as GameObject;
+        GameObject temp_obj = Instantiate(_commonItemObj);
         ScrollItem_Common temp_item = temp_obj.GetComponent<ScrollItem_Common>();
         temp_item.SetPTJobItem(this, _ptjobScroll, InvalidDefine.InvalidDBIndex());
     }

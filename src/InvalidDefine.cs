@@ -20,7 +20,7 @@ class InvalidDefine
 
 	public static int InvaidInt4()
 	{
-		return (int)ushort.MaxValue;
+		return ushort.MaxValue;
 	}
 
     public static int InvalidDBIndex()

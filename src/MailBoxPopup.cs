@@ -96,7 +96,7 @@ public class MailBoxPopup : PopupBase
 
         foreach(KeyValuePair<int, MailInfo> pair in Service.ACCOUNT.mailBoxInfo.mailInfoMap)
         {
-            GameObject obj = (GameObject)GameObject.Instantiate(_mailObj);
+            GameObject obj = GameObject.Instantiate(_mailObj);
             obj.transform.SetParent(_mailScroll);
             obj.GetComponent<ScrollItem_Mail>().SetMailItem(this, _mailScroll, pair.Key, pair.Value.index);
         }

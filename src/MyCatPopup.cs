@@ -55,7 +55,7 @@ public class MyCatPopup : PopupBase
 
 		foreach(CAT_DATA data in catDataList)
         {
-            GameObject obj = (GameObject)GameObject.Instantiate(_catItemObj);
+            GameObject obj = GameObject.Instantiate(_catItemObj);
             ScrollItem_MyCat item = obj.GetComponent<ScrollItem_MyCat>();
             item.SetItem(_manager, this, _catListScroll, data.index);
         }

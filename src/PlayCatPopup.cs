@@ -172,7 +172,7 @@ public class PlayCatPopup : PopupBase
         _catid = catid;
 
         // 고양이 타입. 
-        GameObject catobj = (GameObject)GameObject.Instantiate(_catObj);
+        GameObject catobj = GameObject.Instantiate(_catObj);
         _catModel = catobj.GetComponent<CatModel>();
         _catModel.CreateCat(null, _catPos, _catid);
 

@@ -98,7 +98,7 @@ public class Room : MonoBehaviour
 		{
 	        if(catInfo.ishave == true)
 	        {
-	            GameObject cat = (GameObject)Instantiate(_catObj);
+	            GameObject cat = Instantiate(_catObj);
 				if(Service.ACCOUNT.IsGetTutorial() == true)
 				{
 	                // During the tutorial the first owned cat always goes in slot 0, so it can be

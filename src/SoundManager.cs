@@ -242,7 +242,7 @@ public class SoundManager : MonoBehaviour
 		// playlist from indexing out of range; nothing plays until the index wraps.
 		if (_currentBgmIndex < _bgmPlayList.Count && _bgmPlayList[_currentBgmIndex] < _bgmList.Count)
 		{
-			_bgmAudioSource.clip = (AudioClip) _bgmList[_bgmPlayList[_currentBgmIndex]]._audioCilp;
+			_bgmAudioSource.clip = _bgmList[_bgmPlayList[_currentBgmIndex]]._audioCilp;
 			
 			_bgmAudioSource.Play() ;
 		}
@@ -297,7 +297,7 @@ public class SoundManager : MonoBehaviour
 		}
 		
 		// The enum value is a position in effectlist, so the JSON order must match the enum.
-		_effectAudioSource.clip = (AudioClip) _effectList[(int)type]._audioCilp;
+		_effectAudioSource.clip = _effectList[(int)type]._audioCilp;
 		_effectAudioSource.Play();
 	}
 
@@ -315,7 +315,7 @@ public class SoundManager : MonoBehaviour
 
 		// PlayOneShot lets several direct effects overlap on one source, unlike PlayEffect, which
 		// replaces the clip.
-		_directEffectAudioSource.PlayOneShot((AudioClip)_directEffectList[(int)type]._audioCilp) ;
+		_directEffectAudioSource.PlayOneShot(_directEffectList[(int)type]._audioCilp) ;
 	}
 	public void PlayDirectEffect(int index)
 	{
@@ -324,7 +324,7 @@ public class SoundManager : MonoBehaviour
 			return ;
 		}
 		
-		_directEffectAudioSource.PlayOneShot((AudioClip)_directEffectList[index]._audioCilp) ;
+		_directEffectAudioSource.PlayOneShot(_directEffectList[index]._audioCilp) ;
 	}
 	/// <summary>
 	/// Linear search by file name; an unknown name plays nothing, and only the first match is
@@ -341,7 +341,7 @@ public class SoundManager : MonoBehaviour
 		{
 			if (_directEffectList[i]._filename == filename)
 			{
-				_directEffectAudioSource.PlayOneShot((AudioClip)_directEffectList[i]._audioCilp) ;
+				_directEffectAudioSource.PlayOneShot(_directEffectList[i]._audioCilp) ;
 				break ;
 			}
 		}
