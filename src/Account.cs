@@ -1083,8 +1083,7 @@ public class Account : IService, MessageManager.IMessageObserver
 	{
 		this.ClearAccountData();
 
-		int loginType = 0;
-		loginType = (int)ELogin.AutoLogin;
+		int loginType = (int)ELogin.AutoLogin;
 
 		// Without a stored session, no request is sent and the invalid handle is returned. Callers
 		// must check for it.
@@ -1449,7 +1448,7 @@ public class Account : IService, MessageManager.IMessageObserver
 	{
 		// Every field comes as a string and is parsed. A missing key or non-numeric text throws.
 		// "new" equal to 1 marks the mail unread.
-		ServiceData.MailInfo mailInfo = new ServiceData.MailInfo()
+		return new ServiceData.MailInfo()
 		{
 			index = int.Parse((string)jsonDic["mailID"]),			
 			type = (ECostType)(int.Parse((string)jsonDic["includeType"])),
@@ -1457,8 +1456,6 @@ public class Account : IService, MessageManager.IMessageObserver
 			message = (string)jsonDic["msg"],
 			isNew = int.Parse((string)jsonDic["new"]) == 1
 		};
-
-		return mailInfo;
 	}
 
 	private void ParseMailAcceptResult(int resultCode, int handle, Dictionary<string, object> jsonDic, Dictionary<string, string> paramMap, bool isAll = false)

@@ -469,9 +469,7 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
     {
         var bundleInfo                      = _resourceInfo.GetAssetBundleInfo(assetBundleName);
 
-        int version                         = bundleInfo.version;
-
-        if(!Caching.IsVersionCached(_baseDownloadingURL + bundleInfo.name, version))
+        if(!Caching.IsVersionCached(_baseDownloadingURL + bundleInfo.name, bundleInfo.version))
         {
             Debug.Log(string.Format("'{0}' assetbundle didn't be downloaded!", assetBundleName));
             return false;

@@ -52,9 +52,7 @@ public class AssetBundleRef
             return null;
         }
         
-        Object result           = Object.Instantiate(asset);
-        
-        return result;
+        return Object.Instantiate(asset);
     }
 
     public Object Instantiate(string assetName)
@@ -65,9 +63,7 @@ public class AssetBundleRef
             return null;
         }
 
-        Object result           = Object.Instantiate(asset);
-
-        return result;
+        return Object.Instantiate(asset);
     }
 
     #region Load asset

@@ -188,8 +188,7 @@ public class CatMissionPopup : PopupBase
 				// replace_type grants nothing.
 				if(DropData.isget == true && Service.ACCOUNT.IsHaveFurniture(DropData.furniture_id) == true)
 				{
-					EReplaceType repelacetype = DropData.replace_type;
-					switch (repelacetype)
+					switch (DropData.replace_type)
 					{
 					case EReplaceType.TYPE_GOLD:
 						{
@@ -234,8 +233,7 @@ public class CatMissionPopup : PopupBase
 
 				if (DropData.isget == true && Service.ACCOUNT.IsHaveCatToyByToyID(mission.cat_id, DropData.cattoy_id) == true)
 				{
-					EReplaceType repelacetype = DropData.replace_type;
-					switch (repelacetype)
+					switch (DropData.replace_type)
 					{
 					case EReplaceType.TYPE_GOLD:
 						{
@@ -257,8 +255,7 @@ public class CatMissionPopup : PopupBase
 				// GetCatCostumeInfo may return null, so it is null-checked before ishave is read.
 				if (DropData.isget == true && Service.ACCOUNT.GetCatCostumeInfo(mission.cat_id, DropData.costume_id) != null && Service.ACCOUNT.GetCatCostumeInfo(mission.cat_id, DropData.costume_id).ishave == true)
 				{
-					EReplaceType repelacetype = DropData.replace_type;
-					switch (repelacetype)
+					switch (DropData.replace_type)
 					{
 					case EReplaceType.TYPE_GOLD:
 						{

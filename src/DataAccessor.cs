@@ -66,8 +66,7 @@ public abstract class DataAccessor<E, K, C> : IDataConstructor
         if (str.Length == 0)
             return false;
         // Only "1" gives true; "0" or "2" give false, and non-numeric text such as "true" throws.
-        int value = int.Parse(str);
-        return value == 1;
+        return int.Parse(str) == 1;
     }
 
     protected static float GetFloat(string str)

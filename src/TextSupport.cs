@@ -56,8 +56,7 @@ public static class TextSupport
             {
                 MemoryStream ms = new MemoryStream(System.Convert.FromBase64String(_data));
 
-                T tempClass = bf.Deserialize(ms) as T;
-                return tempClass;
+                return bf.Deserialize(ms) as T;
             }
             catch (Exception ex)
             {
