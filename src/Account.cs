@@ -538,10 +538,10 @@ public class Account : IService, MessageManager.IMessageObserver
 		FURNITURE_DATA data = FurnitureDB.GET_FURNITURE_DBDATA(furnitureID);
 		// A diamond-producing furniture piece starts with its cooldown running. A buff furniture
 		// piece grants its buff immediately.
-		ServiceData.FurnitureInfo temp = new ServiceData.FurnitureInfo(furnitureID, data.function_type);
+		ServiceData.FurnitureInfo furnitureInfo = new ServiceData.FurnitureInfo(furnitureID, data.function_type);
 		if(data.function_type == EFurnitureFunctionType.DIA)
 		{
-			temp.InitCoolTime();
+			furnitureInfo.InitCoolTime();
 		}
 		else if(data.function_type == EFurnitureFunctionType.BUFF)
 		{
@@ -549,7 +549,7 @@ public class Account : IService, MessageManager.IMessageObserver
 		}
 		// Nothing checks for duplicates, so buying the same ID twice adds a second entry.
 		// GetFurnitureInfo finds only the first one.
-		_userInfoDetail.furnitures.Add(temp);
+		_userInfoDetail.furnitures.Add(furnitureInfo);
 
         Singleton<GameConfigManager>.Instance.SetUserFurnitureInfo();
 
@@ -810,16 +810,16 @@ public class Account : IService, MessageManager.IMessageObserver
 		if(isget == true)
 		{ 
 			FURNITURE_DATA data = FurnitureDB.GET_FURNITURE_DBDATA(furnitureID);
-			ServiceData.FurnitureInfo temp = new ServiceData.FurnitureInfo(furnitureID, data.function_type);
+			ServiceData.FurnitureInfo furnitureInfo = new ServiceData.FurnitureInfo(furnitureID, data.function_type);
 			if (data.function_type == EFurnitureFunctionType.DIA)
 			{
-				temp.InitCoolTime();
+				furnitureInfo.InitCoolTime();
 			}
             else if(data.function_type == EFurnitureFunctionType.BUFF)
             {
                 this.AddBuff(data.function_id);
             }
-			_userInfoDetail.furnitures.Add(temp);
+			_userInfoDetail.furnitures.Add(furnitureInfo);
 		}
 		else
 		{

@@ -91,11 +91,11 @@ public class AppLinkPopup : PopupBase
             var dic = JsonReader.Deserialize<Dictionary<string, object>>(www.text);
             // The response is expected to hold an "applist" array of objects. A missing key or the
             // wrong type throws here, and then the indicator popup is never closed.
-            object[] s = (object[])(dic["applist"]);
+            object[] appList = (object[])(dic["applist"]);
 
-            for (int i = 0; i < s.Length; i++)
+            for (int i = 0; i < appList.Length; i++)
             {          
-                ParseAppLinkeData((Dictionary<string, object>)s[i]);
+                ParseAppLinkeData((Dictionary<string, object>)appList[i]);
             }
         }
         else

@@ -86,7 +86,7 @@ public class Furniture : MonoBehaviour
 			FURNITURE_DATA furnitureDB = FurnitureDB.GET_FURNITURE_DBDATA(_furnitureID);
 			if (furnitureDB.function_type == EFurnitureFunctionType.DIA)
 			{
-				FURNITURE_FUNCTION_DATA function = FurnitureFunctionDB.GET_FURNITURE_DBDATA(furnitureDB.function_id);
+				FURNITURE_FUNCTION_DATA function = FurnitureFunctionDB.GET_FURNITURE_FUNCTION_DBDATA(furnitureDB.function_id);
 				if (function.type == ECostType.DIA)
 				{
 					StartCoroutine(GetCashCorutine(function.amount));

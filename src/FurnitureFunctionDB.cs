@@ -2,17 +2,16 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Typed access to the "furniture_function" table; the static getters use furniture names but read
-/// this table.
+/// Typed access to the "furniture_function" table.
 /// </summary>
 public class FurnitureFunctionDB : DataAccessor<FURNITURE_FUNCTION_DATA, int, List<FURNITURE_FUNCTION_DATA>>
 {
-    public static FURNITURE_FUNCTION_DATA GET_FURNITURE_DBDATA(int key)
+    public static FURNITURE_FUNCTION_DATA GET_FURNITURE_FUNCTION_DBDATA(int key)
     {
         return ((FurnitureFunctionDB)DataManager.Instance.GetData("furniture_function")).GetData(key);
     }
 
-    public static List<FURNITURE_FUNCTION_DATA> GET_FURNITURE_DB()
+    public static List<FURNITURE_FUNCTION_DATA> GET_FURNITURE_FUNCTION_DB()
     {
         return ((FurnitureFunctionDB)DataManager.Instance.GetData("furniture_function")).GetContainer();
     }

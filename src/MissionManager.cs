@@ -463,8 +463,8 @@ public class MissionManager : MonoBehaviour {
 	public void ShowRebirthInfo()
 	{
 		_isShownRebirth = true;
-		RebirthPopup missionPopup = PopupManager.Instance.ShowPopUp (PopupType.RebirthPopup) as RebirthPopup;
-		missionPopup.SetRebirthInfoPopUp();
+		RebirthPopup rebirthPopup = PopupManager.Instance.ShowPopUp (PopupType.RebirthPopup) as RebirthPopup;
+		rebirthPopup.SetRebirthInfoPopUp();
 	}
 
 	public bool IsInitialze

@@ -76,8 +76,8 @@ public static class RestrictionSupport
 			JOB_DATA	data = JobDB.GET_JOB_DBDATA(jobID);
 			// A level-up costs base plus level times per-level; for example, base 100, per-level
 			// 20 at level 3 costs 100 + 3*20 = 160.
-			ulong cost = (ulong)Service.ACCOUNT.userInfoDetail.joblevel;
-			return IsEnoughResource(data.upgrade_cost_type, data.upgrade_cost_value + (cost * data.upgrade_cost_value_per_level), "text_unable_buyjob");
+			ulong jobLevel = (ulong)Service.ACCOUNT.userInfoDetail.joblevel;
+			return IsEnoughResource(data.upgrade_cost_type, data.upgrade_cost_value + (jobLevel * data.upgrade_cost_value_per_level), "text_unable_buyjob");
 		}
 
 		return false;
@@ -119,8 +119,8 @@ public static class RestrictionSupport
 		{
 			isUpgrade = true;
 			PART_TIME_JOB_DATA	data = PartTimeJobDB.GET_PTJOB_DBDATA(ptjobID);
-			ulong cost = (ulong)Service.ACCOUNT.GetCurrentPTJobLevel();
-			return IsEnoughResource(data.upgrade_cost_type, data.upgrade_cost_value + (cost * data.upgrade_cost_value_per_level), "text_unable_buyptjob");
+			ulong ptjobLevel = (ulong)Service.ACCOUNT.GetCurrentPTJobLevel();
+			return IsEnoughResource(data.upgrade_cost_type, data.upgrade_cost_value + (ptjobLevel * data.upgrade_cost_value_per_level), "text_unable_buyptjob");
 		}
 
 		return false;

@@ -94,13 +94,13 @@ public class ScrollItem_CatBook_Mission : MonoBehaviour
 		}
 	}
 
-	public void SetDiaryItem(CatBookPopup popup, Transform tr, int missionID_)
+	public void SetDiaryItem(CatBookPopup popup, Transform tr, int diaryID_)
 	{
 		this.transform.SetParent(tr);
 		this.transform.localScale = new Vector3(1, 1, 1);
 		_popup = popup;
 		
-		_id = missionID_;
+		_id = diaryID_;
 		_type = Type.Diary;
 		
 		_selectObj.SetActive(false);

@@ -360,7 +360,7 @@ public static class ServiceData
             if (function == EFurnitureFunctionType.DIA)
             {
                 FURNITURE_DATA furdata = FurnitureDB.GET_FURNITURE_DBDATA(furnitureid);
-                FURNITURE_FUNCTION_DATA funcdata = FurnitureFunctionDB.GET_FURNITURE_DBDATA(furdata.function_id);
+                FURNITURE_FUNCTION_DATA funcdata = FurnitureFunctionDB.GET_FURNITURE_FUNCTION_DBDATA(furdata.function_id);
                 cooltime = DataCalculator.GetFurnitureDiaCoolTime(Random.Range(funcdata.min_cooltime, funcdata.max_cootime + 1));
             }
         }
@@ -438,12 +438,12 @@ public static class ServiceData
             int i = 0;
 
             List<CAT_COSTUME_DATA> catcostumeDB = CatCostumeDB.GET_CAT_COSTUME_DB();
-            foreach (var CAT_COSTUME_DATA in catcostumeDB)
+            foreach (var costumeData in catcostumeDB)
             {
-                if (CAT_COSTUME_DATA.cat_id != id)
+                if (costumeData.cat_id != id)
                     continue;
 
-                CatCostumeInfo catcostume = new CatCostumeInfo(i, CAT_COSTUME_DATA.index, i == 0 ? true : false);
+                CatCostumeInfo catcostume = new CatCostumeInfo(i, costumeData.index, i == 0 ? true : false);
                 costumes.Add(catcostume);
                 i++;
             }
